@@ -1,0 +1,592 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Windows.Storage.Streams;
+using System.Runtime.InteropServices.WindowsRuntime;
+using Windows.Foundation;
+using Windows.Foundation.Collections;
+using CodeSetState = ZaldaNo.BarcodeCommandWriter.CodeSetState;
+
+namespace ZaldaNo
+{
+    class Code128Encoder : BarcodeBase
+    {
+        byte[] buffer;
+        byte[] text;
+        int offset;
+        int position;
+        public Code128Encoder(int position)
+        {
+            Position = position;
+            Offset = position;
+            Buffer = new byte[256];
+            Text = null;
+        }
+
+        public override void Encode(IBuffer otherData, BarcodeWidth width)
+        {
+            // auto add check character at end.
+            IBuffer verifiedData = this.BuildCodeValues(otherData);
+
+            for (; verifiedData != null;)
+            {
+                IBuffer barcodeData = this.ExtractText(otherData);
+                if (barcodeData == null)
+                {
+                    break;
+                }
+                string lines = this.BuildPatternLines(verifiedData);
+                if (lines == null)
+                {
+                    break;
+                }
+                Dictionary<BarcodeWidth, int> filter = new Dictionary<BarcodeWidth, int>();
+                filter.Add(BarcodeWidth.Mode1, 2);
+                filter.Add(BarcodeWidth.Mode2, 3);
+                filter.Add(BarcodeWidth.Mode3, 4);
+                filter.Add(BarcodeWidth.Mode4, 5);
+                filter.Add(BarcodeWidth.Mode5, 6);
+                filter.Add(BarcodeWidth.Mode6, 1);
+                filter.Add(BarcodeWidth.Mode7, 1);
+                filter.Add(BarcodeWidth.Mode8, 1);
+                filter.Add(BarcodeWidth.Mode9, 1);
+                filter.Add(BarcodeWidth.ExtMode1, 2);
+                filter.Add(BarcodeWidth.ExtMode2, 3);
+                filter.Add(BarcodeWidth.ExtMode3, 4);
+                filter.Add(BarcodeWidth.ExtMode4, 5);
+                filter.Add(BarcodeWidth.ExtMode5, 6);
+                filter.Add(BarcodeWidth.ExtMode6, 1);
+                filter.Add(BarcodeWidth.ExtMode7, 1);
+                filter.Add(BarcodeWidth.ExtMode8, 1);
+                filter.Add(BarcodeWidth.ExtMode9, 1);
+                int period = filter[width];
+                this.a(lines, period);
+                this.e(barcodeData);
+                break;
+            }
+        }
+
+        IBuffer ExtractText(IBuffer otherData)
+        {
+            byte[] data = otherData.ToArray();
+            int i = 1;
+
+            // check start character.
+            CodeSetState cur = CodeSetState.Alphanumeric;
+            byte code = data[i++];
+            switch (code)
+            {
+            case 65:
+                cur = CodeSetState.UpperCase;
+                break;
+            case 67:
+                cur = CodeSetState.Numeric;
+                break;
+            }
+            List<byte> barcodeData = new List<byte>();
+            for (int jj = 2; jj < otherData.Length; jj++)
+            {
+                if (data[i] == 123)
+                {
+                    byte nextCode = data[i];
+                    switch (cur)
+                    {
+                    case CodeSetState.ShiftOnce:
+                        cur = CodeSetState.Alphanumeric;
+                        switch (nextCode)
+                        {
+                        case 49:
+                            barcodeData.Add(129);
+                            break;
+                        case 50:
+                            barcodeData.Add(130);
+                            break;
+                        case 51:
+                            barcodeData.Add(131);
+                            break;
+                        case 52:
+                            barcodeData.Add(132);
+                            break;
+                        case 65:
+                            cur = CodeSetState.UpperCase;
+                            break;
+                        case 67:
+                            cur = CodeSetState.Numeric;
+                            break;
+                        case 83:
+                            cur = CodeSetState.ShiftOnce;
+                            break;
+                        case 123:
+                            barcodeData.Add(123);
+                            break;
+                        }
+                        break;
+                    case CodeSetState.ShiftLock:
+                        cur = CodeSetState.UpperCase;
+                        break;
+                    case CodeSetState.Alphanumeric:
+                        switch (nextCode)
+                        {
+                        case 49:
+                            barcodeData.Add(129);
+                            break;
+                        case 50:
+                            barcodeData.Add(130);
+                            break;
+                        case 51:
+                            barcodeData.Add(131);
+                            break;
+                        case 52:
+                            barcodeData.Add(132);
+                            break;
+                        case 65:
+                            cur = CodeSetState.UpperCase;
+                            break;
+                        case 67:
+                            cur = CodeSetState.Numeric;
+                            break;
+                        case 83:
+                            cur = CodeSetState.ShiftOnce;
+                            break;
+                        case 123:
+                            barcodeData.Add(123);
+                            break;
+                        }
+                        break;
+                    case CodeSetState.Numeric:
+                        switch (nextCode)
+                        {
+                        case 49:
+                            barcodeData.Add(129);
+                            break;
+                        case 65:
+                            cur = CodeSetState.UpperCase;
+                            break;
+                        case 66:
+                            cur = CodeSetState.Alphanumeric;
+                            break;
+                        }
+                        break;
+                    default:
+                        switch (nextCode)
+                        {
+                        case 49:
+                            barcodeData.Add(129);
+                            break;
+                        case 50:
+                            barcodeData.Add(130);
+                            break;
+                        case 51:
+                            barcodeData.Add(131);
+                            break;
+                        case 52:
+                            barcodeData.Add(132);
+                            break;
+                        case 66:
+                            cur = CodeSetState.Alphanumeric;
+                            break;
+                        case 67:
+                            cur = CodeSetState.Numeric;
+                            break;
+                        case 83:
+                            cur = CodeSetState.ShiftLock;
+                            break;
+                        }
+                        break;
+                    }
+                    i++;
+                    continue;
+                }
+                switch (cur)
+                {
+                case CodeSetState.ShiftOnce:
+                    cur = CodeSetState.Alphanumeric;
+                    barcodeData.Add(data[i]);
+                    break;
+                case CodeSetState.ShiftLock:
+                    cur = CodeSetState.Alphanumeric;
+                    barcodeData.Add(data[i]);
+                    break;
+                case CodeSetState.Numeric:
+                    barcodeData.Add((byte)(data[i] / 10 + 48));
+                    barcodeData.Add((byte)(data[i] % 10 + 48));
+                    break;
+                default:
+                    barcodeData.Add(data[i]);
+                    break;
+                }
+
+                // next code
+                i++;
+            }
+            return barcodeData.ToArray().AsBuffer();
+        }
+
+        string BuildPatternLines(IBuffer barcodeData)
+        {
+            Dictionary<byte, string> d = new Dictionary<byte, string>();
+            d.Add(0, StringLookup.a("", 61103));
+            d.Add(1, StringLookup.a("", 62740));
+            d.Add(2, StringLookup.a("", 61585));
+            d.Add(3, StringLookup.a("", 62595));
+            d.Add(4, StringLookup.a("", 60201));
+            d.Add(5, StringLookup.a("", 59207));
+            d.Add(6, StringLookup.a("", 61580));
+            d.Add(7, StringLookup.a("", 59734));
+            d.Add(8, StringLookup.a("", 63240));
+            d.Add(9, StringLookup.a("", 61240));
+            d.Add(10, StringLookup.a("", 59639));
+            d.Add(11, StringLookup.a("", 62428));
+            d.Add(12, StringLookup.a("", 58157));
+            d.Add(13, StringLookup.a("", 61183));
+            d.Add(14, StringLookup.a("", 59844));
+            d.Add(15, StringLookup.a("", 57488));
+            d.Add(16, StringLookup.a("", 57578));
+            d.Add(17, StringLookup.a("", 58049));
+            d.Add(18, StringLookup.a("", 63054));
+            d.Add(19, StringLookup.a("", 58798));
+            d.Add(25, StringLookup.a("", 57718));
+            d.Add(26, StringLookup.a("", 61410));
+            d.Add(27, StringLookup.a("", 57742));
+            d.Add(28, StringLookup.a("", 57927));
+            d.Add(29, StringLookup.a("", 59296));
+            d.Add(30, StringLookup.a("", 59072));
+            d.Add(31, StringLookup.a("", 62717));
+            d.Add(32, StringLookup.a("", 61808));
+            d.Add(33, StringLookup.a("", 63646));
+            d.Add(34, StringLookup.a("", 63562));
+            d.Add(20, StringLookup.a("", 57394));
+            d.Add(21, StringLookup.a("", 58377));
+            d.Add(22, StringLookup.a("", 59548));
+            d.Add(23, StringLookup.a("", 63544));
+            d.Add(24, StringLookup.a("", 61536));
+            d.Add(35, StringLookup.a("", 59964));
+            d.Add(36, StringLookup.a("", 61381));
+            d.Add(37, StringLookup.a("", 57532));
+            d.Add(38, StringLookup.a("", 57510));
+            d.Add(39, StringLookup.a("", 57538));
+            d.Add(40, StringLookup.a("", 61170));
+            d.Add(41, StringLookup.a("", 62318));
+            d.Add(42, StringLookup.a("", 62378));
+            d.Add(43, StringLookup.a("", 61686));
+            d.Add(44, StringLookup.a("", 60484));
+            d.Add(45, StringLookup.a("", 60856));
+            d.Add(46, StringLookup.a("", 61009));
+            d.Add(47, StringLookup.a("", 59399));
+            d.Add(48, StringLookup.a("", 63343));
+            d.Add(49, StringLookup.a("", 62950));
+            d.Add(50, StringLookup.a("", 63687));
+            d.Add(51, StringLookup.a("", 62546));
+            d.Add(52, StringLookup.a("", 62249));
+            d.Add(53, StringLookup.a("", 57586));
+            d.Add(54, StringLookup.a("", 57682));
+            d.Add(55, StringLookup.a("", 63381));
+            d.Add(56, StringLookup.a("", 62198));
+            d.Add(57, StringLookup.a("", 58562));
+            d.Add(58, StringLookup.a("", 58575));
+            d.Add(59, StringLookup.a("", 59956));
+            d.Add(60, StringLookup.a("", 61504));
+            d.Add(61, StringLookup.a("", 62629));
+            d.Add(62, StringLookup.a("", 62829));
+            d.Add(63, StringLookup.a("", 61361));
+            d.Add(64, StringLookup.a("", 60690));
+            d.Add(65, StringLookup.a("", 61717));
+            d.Add(66, StringLookup.a("", 61049));
+            d.Add(67, StringLookup.a("", 59621));
+            d.Add(68, StringLookup.a("", 62422));
+            d.Add(69, StringLookup.a("", 61589));
+            d.Add(70, StringLookup.a("", 59645));
+            d.Add(71, StringLookup.a("", 62540));
+            d.Add(72, StringLookup.a("", 59534));
+            d.Add(73, StringLookup.a("", 60107));
+            d.Add(74, StringLookup.a("", 62913));
+            d.Add(75, StringLookup.a("", 58663));
+            d.Add(76, StringLookup.a("", 58249));
+            d.Add(77, StringLookup.a("", 61942));
+            d.Add(78, StringLookup.a("", 61605));
+            d.Add(79, StringLookup.a("", 61062));
+            d.Add(80, StringLookup.a("", 62899));
+            d.Add(81, StringLookup.a("", 63140));
+            d.Add(82, StringLookup.a("", 59823));
+            d.Add(83, StringLookup.a("", 59881));
+            d.Add(84, StringLookup.a("", 57456));
+            d.Add(85, StringLookup.a("", 58746));
+            d.Add(86, StringLookup.a("", 60170));
+            d.Add(87, StringLookup.a("", 60168));
+            d.Add(88, StringLookup.a("", 60056));
+            d.Add(89, StringLookup.a("", 58035));
+            d.Add(90, StringLookup.a("", 62510));
+            d.Add(91, StringLookup.a("", 63088));
+            d.Add(92, StringLookup.a("", 57872));
+            d.Add(93, StringLookup.a("", 63316));
+            d.Add(94, StringLookup.a("", 61590));
+            d.Add(95, StringLookup.a("", 58340));
+            d.Add(96, StringLookup.a("", 63102));
+            d.Add(97, StringLookup.a("", 58438));
+            d.Add(98, StringLookup.a("", 57349));
+            d.Add(99, StringLookup.a("", 60373));
+            d.Add(100, StringLookup.a("", 61694));
+            d.Add(101, StringLookup.a("", 60694));
+            d.Add(102, StringLookup.a("", 60799));
+            d.Add(103, StringLookup.a("", 61049));
+            d.Add(104, StringLookup.a("", 62953));
+            d.Add(105, StringLookup.a("", 59461));
+            d.Add(106, StringLookup.a("", 58614));
+            string lines = null;
+            byte[] data = barcodeData.ToArray();
+            for (int i = 0; i < barcodeData.Length; ++i)
+            {
+                string line = null;
+                line = d[data[i]];
+                if (line == null)
+                {
+                    return null;
+                }
+                lines += line;
+            }
+            lines += StringLookup.a("", 61982);
+            return lines;
+        }
+
+        IBuffer BuildCodeValues(IBuffer otherData)
+        {
+            uint l = otherData.Length;
+            if (l <= 1)
+            {
+                return null;
+            }
+            byte[] data = otherData.ToArray();
+            byte b = data[0];
+            byte endCode = 123;
+            if (b != endCode)
+            {
+                return null;
+            }
+            CodeSetState cur;
+            byte code = data[1];
+            switch (code)
+            {
+            case 65:
+                cur = CodeSetState.UpperCase;
+                break;
+            case 66:
+                cur = CodeSetState.Alphanumeric;
+                break;
+            case 67:
+                cur = CodeSetState.Numeric;
+                break;
+            default:
+                return null;
+            }
+            List<byte> barcodeData = new List<byte>();
+            barcodeData.Add((byte)(103 + (int)cur));
+            int j = 2;
+            for (int k = 2; k < otherData.Length; ++j, ++k)
+            {
+                if (data[j] == 123)
+                {
+                    byte nextCode = data[j];
+                    switch (cur)
+                    {
+                    case CodeSetState.ShiftOnce:
+                        cur = CodeSetState.Alphanumeric;
+                        if (nextCode == 83)
+                        {
+                            return null;
+                        }
+                        break;
+                    case CodeSetState.ShiftLock:
+                        cur = CodeSetState.UpperCase;
+                        if (nextCode == 83)
+                        {
+                            return null;
+                        }
+                        break;
+                    case CodeSetState.Alphanumeric:
+                        switch (nextCode)
+                        {
+                        case 49:
+                            barcodeData.Add(102);
+                            break;
+                        case 50:
+                            barcodeData.Add(97);
+                            break;
+                        case 51:
+                            barcodeData.Add(96);
+                            break;
+                        case 52:
+                            barcodeData.Add(101);
+                            break;
+                        case 67:
+                            barcodeData.Add(99);
+                            cur = CodeSetState.UpperCase;
+                            break;
+                        case 83:
+                            barcodeData.Add(98);
+                            cur = CodeSetState.Numeric;
+                            break;
+                        case 123:
+                            barcodeData.Add(91);
+                            cur = CodeSetState.ShiftOnce;
+                            break;
+                        default:
+                            return null;
+                        }
+                        break;
+                    case CodeSetState.Numeric:
+                        switch (nextCode)
+                        {
+                        case 49:
+                            barcodeData.Add(102);
+                            break;
+                        case 65:
+                            barcodeData.Add(101);
+                            cur = CodeSetState.UpperCase;
+                            break;
+                        case 66:
+                            barcodeData.Add(100);
+                            cur = CodeSetState.Alphanumeric;
+                            break;
+                        default:
+                            return null;
+                        }
+                        break;
+                    default:
+                        switch (nextCode)
+                        {
+                        case 49:
+                            barcodeData.Add(102);
+                            break;
+                        case 50:
+                            barcodeData.Add(97);
+                            break;
+                        case 51:
+                            barcodeData.Add(96);
+                            break;
+                        case 52:
+                            barcodeData.Add(101);
+                            break;
+                        case 66:
+                            barcodeData.Add(100);
+                            cur = CodeSetState.Alphanumeric;
+                            break;
+                        case 67:
+                            barcodeData.Add(99);
+                            cur = CodeSetState.Numeric;
+                            break;
+                        case 83:
+                            barcodeData.Add(98);
+                            cur = CodeSetState.ShiftLock;
+                            break;
+                        default:
+                            return null;
+                        }
+                        break;
+                    }
+                    continue;
+                }
+                switch (cur)
+                {
+                case CodeSetState.ShiftOnce:
+                    cur = CodeSetState.Alphanumeric;
+                    break;
+                case CodeSetState.ShiftLock:
+                    cur = CodeSetState.UpperCase;
+                    break;
+                case CodeSetState.Alphanumeric:
+                    if (data[j] < 32 || data[j] > 127)
+                    {
+                        return null;
+                    }
+                    barcodeData.Add((byte)(data[j] - 32));
+                    break;
+                case CodeSetState.Numeric:
+                    if (data[j] >= 0 && data[j] <= 99)
+                    {
+                        barcodeData.Add(data[j]);
+                    }
+                    else
+                    {
+                        return null;
+                    }
+                    break;
+                default:
+                    if (data[j] >= 0 && data[j] <= 31)
+                    {
+                        barcodeData.Add((byte)(data[j] + 64));
+                    }
+                    else if (data[j] >= 32 && data[j] <= 95)
+                    {
+                        barcodeData.Add((byte)(data[j] - 32));
+                    }
+                    else
+                    {
+                        return null;
+                    }
+                    break;
+                }
+            }
+            j = 0;
+            byte[] _data = barcodeData.ToArray();
+            int d = _data[j++];
+            d %= 103;
+            for (int i_ = 1; i_ < barcodeData.Count; ++i_)
+            {
+                for (int j_ = 0; j_ < i_; ++j_)
+                {
+                    d += _data[j];
+                    d %= 103;
+                }
+                j++;
+            }
+            barcodeData.Add((byte)d);
+            barcodeData.Add(106);
+            return barcodeData.ToArray().AsBuffer();
+        }
+
+        override public byte[] Buffer
+        {
+            get
+            {
+                return buffer;
+            }
+            set
+            {
+                buffer = value;
+            }
+        }
+        override public byte[] Text
+        {
+            get
+            {
+                return text;
+            }
+            set
+            {
+                text = value;
+            }
+        }
+        override public int Offset
+        {
+            get
+            {
+                return offset;
+            }
+            set
+            {
+                offset = value;
+            }
+        }
+        override public int Position
+        {
+            get
+            {
+                return position;
+            }
+            set
+            {
+                position = value;
+            }
+        }
+    }
+}

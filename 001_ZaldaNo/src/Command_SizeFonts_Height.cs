@@ -1,0 +1,201 @@
+using System;
+using System.Collections.Generic;
+using Windows.Foundation;
+
+namespace ZaldaNo
+{
+    class HeightCommands
+    {
+        /// <summary>
+        /// Height is clamped to 1..6 and sent zero-based, e.g. 3 sends 2.
+        /// </summary>
+        public static void SetHeight(List<byte> commandsList, int height)
+        {
+
+            foreach (int f1 in new int[] { height })
+            {
+                int a1 = Math.Max(f1, 1);
+                height = a1;
+                foreach (int f2 in new int[] { height })
+                {
+                    int a2 = Math.Min(f2, 6);
+                    height = a2;
+
+                    height--;
+                    commandsList.AddRange(new List<byte> { 27, 104, (byte)height});
+                }
+            }
+        }
+
+        public static void Reserved(List<byte> commandsList, int height)
+        {
+        }
+
+        /// <summary>
+        /// Packs width and height nibbles into one byte; the width nibble is always 0 here.
+        /// </summary>
+        public static void SetCharacterHeight(List<byte> commandsList, int height)
+        {
+            int minHeight = 1;
+            // Height is clamped to 1..8 so the zero-based value 0..7 fits the low nibble.
+            height = Math.Max(height, minHeight);
+
+            int maxHeight = 8;
+            height = Math.Min(height, maxHeight);
+
+            minHeight -= 1;
+            height--;
+
+            // For example height 4 gives (0<<4)|3 = 0x03.
+            byte n = (byte)((minHeight << 4) | height);
+            commandsList.AddRange(new List<byte> { 29, 33, n});
+
+        }
+
+        /// <summary>
+        /// Limited to 1..2, so only 0 or 1 is sent.
+        /// </summary>
+        public static void SetHeightAlternate(List<byte> commandsList, int height)
+        {
+
+            foreach (int f1 in new int[] { height })
+            {
+                int a1 = Math.Max(f1, 1);
+                height = a1;
+                foreach (int f2 in new int[] { height })
+                {
+                    int a2 = Math.Min(f2, 2);
+                    height = a2;
+                    height--;
+                    commandsList.AddRange(new List<byte> { 27, 104, (byte)height });
+                }
+
+            }
+
+        }
+    }
+
+    class WidthHeightCommands
+    {
+        /// <summary>
+        /// Both values are clamped to 1..6 and sent zero-based as two separate commands, width
+        /// first.
+        /// </summary>
+        public static void SetWidthAndHeight(List<byte> commandsList, int width, int height)
+        {
+            foreach (int f1 in new int[] { width })
+            {
+                int a1 = Math.Max(f1, 1);
+                width = a1;
+                foreach (int f2 in new int[] { width })
+                {
+                    int a2 = Math.Min(f2, 6);
+                    width = a2;
+
+                    foreach (int f3 in new int[] { height })
+                    {
+                        int a3 = Math.Max(f3, 1);
+                        height = a3;
+                        foreach (int f4 in new int[] { height })
+                        {
+                            int a4 = Math.Min(f4, 6);
+                            height = a4;
+
+                            width--;
+                            commandsList.AddRange(new List<byte> { 27, 87, (byte)width});
+
+                            height--;
+                            commandsList.AddRange(new List<byte> { 27, 104, (byte)height});
+                        }
+
+                    }
+                }
+            }
+        }
+
+        public static void Reserved(List<byte> commandsList, int width, int height)
+        {
+        }
+
+        /// <summary>
+        /// Width goes in the high nibble and height in the low, each 1..8 sent zero-based, e.g. 2x3
+        /// gives 0x12.
+        /// </summary>
+        public static void SetBarcodeSize(List<byte> commandsList, int width, int height)
+        {
+            foreach (int f1 in new int[] { width })
+            {
+                int a1 = Math.Max(f1, 1);
+                width = a1;
+                foreach (int f2 in new int[] { width })
+                {
+                    int a2 = Math.Min(f2, 8);
+                    width = a2;
+
+                    foreach (int f3 in new int[] { height })
+                    {
+                        int a3 = Math.Max(f3, 1);
+                        height = a3;
+                        foreach (int f4 in new int[] { height })
+                        {
+                            int a4 = Math.Min(f4, 8);
+                            height = a4;
+
+                            width--;
+                            height--;
+
+                            byte n = (byte)((width << 4) | height);
+                            commandsList.AddRange(new List<byte> { 29, 33, n});
+                        }
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Each value is limited to 1..2 and sent zero-based, followed by one more command.
+        /// </summary>
+        public static void SetSimpleSize(List<byte> commandsList, int width, int height)
+        {
+            foreach (int f1 in new int[] { width })
+            {
+                int a1 = Math.Max(f1, 1);
+                width = a1;
+                foreach (int f2 in new int[] { width })
+                {
+                    int a2 = Math.Min(f2, 2);
+                    width = a2;
+
+                    foreach (int f3 in new int[] { height })
+                    {
+                        int a3 = Math.Max(f3, 1);
+                        height = a3;
+                        foreach (int f4 in new int[] { height })
+                        {
+                            int a4 = Math.Min(f4, 2);
+                            height = a4;
+
+                            width--;
+                            height--;
+
+                            commandsList.AddRange(new List<byte> { 27, 87, (byte)width });
+                            commandsList.AddRange(new List<byte> { 27, 104, (byte)height });
+                        }
+                    }
+                }
+            }
+            // Height has been decremented by now, so 0 means the caller asked for single height;
+            // that sends 1, and double height sends 0.
+            if (height == 0)
+            {
+                byte n = 0x01;
+                commandsList.AddRange(new List<byte> { 27, 120, n });
+            }
+            else
+            {
+                byte n = 0x00;
+                commandsList.AddRange(new List<byte> { 27, 120, n });
+            }
+        }
+    }
+}

@@ -1,0 +1,55 @@
+using System;
+
+namespace VellaVik
+{
+	///<summary>Represents the communication with a device through a VellaVik.</summary>
+	public sealed partial class StarBluetoothManager
+	{
+		///<summary>Constructs an instance of StarBluetoothManager with port name, port setting and port timeout.</summary>
+		///<param name="portName">The port name.</param>
+		///<param name="portSettings">The port setting(s). [Comma separated.]</param>
+		///<param name="timeout">The port operation timeout(millisecond).</param>
+		///<param name="deviceType">The StarDeviceType</param>
+		public StarBluetoothManager(string portName, string portSettings, int timeout, StarDeviceType deviceType)
+		{
+			if (deviceType == StarDeviceType.StarDeviceTypePortablePrinter)
+			{
+				pi = new SP700();
+			}
+			else
+			{
+				pi = new FVP10();
+			}
+			pi.PortName = portName;
+			pi.PortSettings = portSettings;
+			pi.DeviceIdentifier = "";
+			pr = new ProductInformation();
+            pr.Setting(pi);
+			this.portOpenTimeout = timeout;
+		}
+
+		///<summary>Wirtes the information already set in the writable properties of the PortInformation instance.</summary>
+		public Windows.Foundation.IAsyncOperation<bool> ApplyAsync()
+		{
+			return applyAsync().AsAsyncOperation();
+		}
+
+		///<summary>Opens communication for the information already set in the writable properties of the PortInformation instance.</summary>
+		public Windows.Foundation.IAsyncOperation<bool> ConnectAsync()
+		{
+			return connectAsync().AsAsyncOperation();
+		}
+
+		///<summary>Closes communication of the information already opend.</summary>
+		public Windows.Foundation.IAsyncOperation<bool> DisconnectAsync()
+		{
+			return disconnectAsync().AsAsyncOperation();
+		}
+
+		///<summary>Reads current information of the information already opend in the PortInformation instance.</summary>
+		public Windows.Foundation.IAsyncOperation<bool> LoadSettingAsync()
+		{
+			return loadAsync().AsAsyncOperation();
+		}
+	};
+}

@@ -1,0 +1,11 @@
+namespace VellaVik
+{
+	/// <summary>Provides device types.</summary>
+	public enum StarDeviceType
+	{
+		/// <summary>Represent desktop model. General printer model.</summary>
+		StarDeviceTypeDesktopPrinter = 0,
+		/// <summary>Represent mobile model. E.g. mPOP, mPOP</summary>
+		StarDeviceTypePortablePrinter = 1,
+	}
+}
