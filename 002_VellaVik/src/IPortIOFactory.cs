@@ -1,11 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using Windows.Storage.Streams;
-using System.Runtime.InteropServices.WindowsRuntime;
-using Windows.Networking;
-
-using VellaVik;
-using VellaVik.com.mivadex.elvivan;
 
 namespace VellaVik
 {
@@ -24,6 +19,8 @@ namespace VellaVik
 		Task<bool> GetOnlineStatusAsync(int timeout);
 		Task<PrinterFirmwareInfo> GetDeviceInfoAsync(int timeout);
 		Task<PrinterStatus> GetPrinterStatusDetailAsync(int timeout);
+		Task<PrinterStatus> EndCheckedBlockAsync(int timeout);
+		int HoldPrintTimeout { get; set; }
 	};
 
 	internal interface IStarPortSettings

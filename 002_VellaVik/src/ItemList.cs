@@ -3,7 +3,6 @@ namespace VellaVik
     using System.Collections;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
-    using System.Runtime.InteropServices.WindowsRuntime;
 
     /// <summary>
     /// Represents a read-only collection of printer devices.

@@ -1,8 +1,3 @@
-using Windows.Storage.Streams;
-using System.Runtime.InteropServices.WindowsRuntime;
-
-using VellaVik;
-
 namespace VellaVik
 {
 	internal enum ConnectionType

@@ -1,10 +1,3 @@
-using Windows.Networking.Proximity;
-using Windows.Networking.Sockets;
-using Windows.Storage.Streams;
-using System.Runtime.InteropServices.WindowsRuntime;
-
-using VellaVik;
-
 namespace VellaVik
 {
 	internal enum BluetoothPairingMode

@@ -1,8 +1,5 @@
 using System;
-using System.Linq;
-using System.Threading.Tasks;
 using Windows.Storage.Streams;
-using System.Runtime.InteropServices.WindowsRuntime;
 
 
 namespace VellaVik
@@ -13,9 +10,7 @@ namespace VellaVik
 		///<summary>Closes port.</summary>
         public void Close()
         {
-#pragma warning disable 4014
-			port.DisconnectAsync();
-#pragma warning restore 4014
+			connection.Close();
         }
 
 		///<summary>Connects to a device.</summary>

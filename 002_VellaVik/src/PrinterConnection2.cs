@@ -1,12 +1,8 @@
 using System;
  using System.Linq;
- using System.Net.NetworkInformation;
- using System.Collections.Generic;
  using System.Runtime.InteropServices.WindowsRuntime;
  using System.Threading.Tasks;
- using Windows.Networking;
  using Windows.Storage.Streams;
- using Windows.Networking.Sockets;
 
  namespace VellaVik
  {
@@ -15,7 +11,7 @@ using System;
          private IPortAsync mCommunication;
          private string mPortSettings;
          private int m_autocutWaitTimeout;
-         public int Timeout
+         public int HoldPrintTimeout
          {
              get { return m_autocutWaitTimeout; }
              set { m_autocutWaitTimeout = value; }
@@ -145,7 +141,7 @@ using System;
             }
             return parsedInfo;
         }
-        async Task<PrinterStatus> IPrinterStatusQuery.WaitForEtbAsync(int timeout) {
+        async Task<PrinterStatus> IPrinterStatusQuery.EndCheckedBlockAsync(int timeout) {
 
             uint startTick = (uint)System.Environment.TickCount;
 

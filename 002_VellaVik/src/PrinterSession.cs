@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
-using Windows.Storage.Streams;
-using System.Threading;
 using System.Runtime.InteropServices.WindowsRuntime;
 
 namespace VellaVik
@@ -15,7 +13,7 @@ namespace VellaVik
     {
         private IPortAsync mCommunication;
 
-        public int Timeout { get; set; }
+        public int HoldPrintTimeout { get; set; }
 
 
         /// <summary>
@@ -253,7 +251,7 @@ namespace VellaVik
         /// </summary>
         /// <param name="timeout">タイムアウト時間(ms)</param>
         /// <returns></returns>
-        async Task<PrinterStatus> IPrinterStatusQuery.GetReadyStatusAsync(int timeout)
+        async Task<PrinterStatus> IPrinterStatusQuery.EndCheckedBlockAsync(int timeout)
         {
             var start = Environment.TickCount;
 

@@ -1,7 +1,4 @@
 using System;
-using System.Linq;
-using Windows.Foundation;
-using Windows.Foundation.Collections;
 
 
 namespace VellaVik
@@ -9,7 +6,7 @@ namespace VellaVik
 	/// <summary>
 	/// Status data from device
 	/// </summary>
-	internal sealed class PrinterStatus : PrinterStatusBase
+	public sealed class PrinterStatus : PrinterStatusBase
 	{
 		/// <summary>
 		/// Fields are internal so the code that parses a status reply can set them directly;

@@ -1,12 +1,7 @@
 using System;
 using System.Runtime.InteropServices.WindowsRuntime;
-using System.Threading;
 using System.Threading.Tasks;
-using Windows.Devices.Enumeration;
 using Windows.Storage.Streams;
-using Windows.Networking;
-using Windows.Networking.Sockets;
-using Windows.Devices.SerialCommunication;
 namespace VellaVik
 {
     internal class PrinterStatusPort : IPrinterStatusQuery
@@ -15,7 +10,7 @@ namespace VellaVik
         private string portSettings;
         private int timeoutValue;
 
-        public int Timeout
+        public int HoldPrintTimeout
         {
             get
             {
@@ -193,7 +188,7 @@ namespace VellaVik
             }
         }
 
-        async Task<PrinterStatus> IPrinterStatusQuery.GetBasicStatusAsync(int timeout)
+        async Task<PrinterStatus> IPrinterStatusQuery.EndCheckedBlockAsync(int timeout)
         {
             uint t2 = (uint)Environment.TickCount;
 

@@ -12,7 +12,7 @@ namespace VellaVik
 		///</returns>
 		public static Windows.Foundation.IAsyncOperation<ProductInformationCollection> FindAllAsync()
 		{
-			return FindAllAsync(PrinterInterfaceType.LAN);
+			return findAll(PrinterDevice.FindAllAsync()).AsAsyncOperation();
 		}
 
 		///<summary>Asynchronous operation that returns product information for connected printer.</summary>

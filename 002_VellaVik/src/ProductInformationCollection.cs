@@ -1,6 +1,3 @@
-using System;
-using System.Runtime.InteropServices.WindowsRuntime;
-
 namespace VellaVik
 {
 	/// <summary>Provides product information for a printer.</summary>

@@ -33,7 +33,7 @@ namespace VellaVik
         }
 
         int timeout;
-        IPortAsync communication;
+        internal IPortAsync communication;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="PortConnection"/> class.

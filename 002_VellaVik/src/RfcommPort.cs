@@ -4,12 +4,8 @@ using System.Threading.Tasks;
 using System.Diagnostics;
 using System.Collections.Generic;
 using System.Runtime.InteropServices.WindowsRuntime; // for WindowsRuntimeBufferExtensions
-
-using Windows.Networking;
 using Windows.Networking.Sockets;
 using Windows.Devices.Bluetooth.Rfcomm;
-using Windows.Devices.Enumeration;
-using Windows.Foundation;
 using Windows.Storage.Streams;
 
 namespace VellaVik
@@ -201,6 +197,11 @@ namespace VellaVik
                 String.Format(VellaVikMessage.HresultContents, hresult) + "\n" +
           VellaVikMessage.CheckConnection, hresult);
       }
+    }
+
+    Task IPortAsync.ConnectAsync(string id, string portSettings, int timeout) {
+      // A port is opened from the PrinterDevice that PortConnection finds by name.
+      throw new StarPortException(VellaVikMessage.NotFoundPort, StarResultCode2.ErrorFailed);
     }
 
     async Task IPortAsync.DisconnectAsync() {

@@ -12,20 +12,7 @@ namespace VellaVik
 		///<param name="deviceType">The StarDeviceType</param>
 		public StarBluetoothManager(string portName, string portSettings, int timeout, StarDeviceType deviceType)
 		{
-			if (deviceType == StarDeviceType.StarDeviceTypePortablePrinter)
-			{
-				pi = new SP700();
-			}
-			else
-			{
-				pi = new FVP10();
-			}
-			pi.PortName = portName;
-			pi.PortSettings = portSettings;
-			pi.DeviceIdentifier = "";
-			pr = new ProductInformation();
-            pr.Setting(pi);
-			this.portOpenTimeout = timeout;
+			this.manager = new StarPort(portName, portSettings, timeout, (DeviceCategory)deviceType);
 		}
 
 		///<summary>Wirtes the information already set in the writable properties of the PortInformation instance.</summary>

@@ -15,7 +15,7 @@ namespace VellaVik
         private int commandTimeout = 0;
         private int protocolMode;
 
-        public int CommandTimeout
+        public int HoldPrintTimeout
         {
             get { return commandTimeout; }
             set { commandTimeout = value; }
@@ -117,7 +117,7 @@ namespace VellaVik
             }
         }
 
-        async Task<PrinterStatus> IPrinterStatusQuery.QueryStatusAsync(int timeout)
+        async Task<PrinterStatus> IPrinterStatusQuery.EndCheckedBlockAsync(int timeout)
         {
             uint startTick = (uint)Environment.TickCount;
             byte[] array = { 0x1B, 0x1D, 0x03, 0x01, 0x01, 0x01 };

@@ -1,6 +1,5 @@
 namespace VellaVik
 {
-    using VellaVik;
     using System;
     using System.Collections.Generic;
     using System.Runtime.InteropServices.WindowsRuntime;

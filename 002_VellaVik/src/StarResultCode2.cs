@@ -1,19 +1,3 @@
-using System.Linq;
-using Windows.Foundation;
-using Windows.Foundation.Collections;
-using Windows.Foundation.Diagnostics;
-using Windows.Storage;
-using Windows.Devices.Enumeration;
-using Windows.Foundation.Metadata;
-using Windows.UI.Xaml;
-using Windows.UI.Xaml.Documents;
-using Windows.UI.Xaml.Media;
-using Windows.Graphics.Printing;
-using Windows.Graphics.Display;
-using Windows.UI.Xaml.Navigation;
-using Windows.UI.Xaml.Media.Imaging;
-using Windows.UI.Text;
-
 namespace VellaVik
 {
 	/// <summary>

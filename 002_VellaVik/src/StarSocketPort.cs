@@ -3,12 +3,10 @@ namespace VellaVik
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using System.Runtime.CompilerServices;
     using System.Runtime.InteropServices.WindowsRuntime;
     using System.Text;
     using System.Threading;
     using System.Threading.Tasks;
-    using Windows.Foundation;
     using Windows.Networking;
     using Windows.Networking.Connectivity;
     using Windows.Networking.Sockets;
