@@ -455,7 +455,7 @@ using System;
                  rcvSize += (int)retrieved.Length;
                  if (boundary <= rcvSize)
                  {
-                    for (int index = rcvSize; index > 0; index--)
+                    for (int index = rcvSize - 1; index > 0; index--)
                     {
                         if (resBuffer[index - 1] == 0x0a && resBuffer[index] == 0x00)
                         {

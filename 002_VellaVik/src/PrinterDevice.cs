@@ -447,12 +447,12 @@ namespace VellaVik
 
                     string str;
                     string mac = "";
-                    mac = ((uint)(readByte[78] & 0xff)).ToString() + ':';
-                    mac += ((uint)(readByte[79] & 0xff)).ToString() + ':';
-                    mac += ((uint)(readByte[80] & 0xff)).ToString() + ':';
-                    mac += ((uint)(readByte[81] & 0xff)).ToString() + ':';
-                    mac += ((uint)(readByte[82] & 0xff)).ToString() + ':';
-                    mac += ((uint)(readByte[83] & 0xff)).ToString();
+                    mac = ((uint)(readByte[78] & 0xff)).ToString("X2") + ':';
+                    mac += ((uint)(readByte[79] & 0xff)).ToString("X2") + ':';
+                    mac += ((uint)(readByte[80] & 0xff)).ToString("X2") + ':';
+                    mac += ((uint)(readByte[81] & 0xff)).ToString("X2") + ':';
+                    mac += ((uint)(readByte[82] & 0xff)).ToString("X2") + ':';
+                    mac += ((uint)(readByte[83] & 0xff)).ToString("X2");
                     str = mac;
 
                     string mac2 = "";

@@ -92,7 +92,7 @@ namespace VellaVik
                 if (detectedModelName.Substring(detectStringB.Length).StartsWith("FU FirmwareVersionUP") ||
                     detectedModelName.Substring(detectStringB.Length).StartsWith("BK FirmwareVersionUP") ||
                     detectedModelName.Substring(detectStringB.Length).StartsWith("LAN FirmwareVersionUP")){
-                    returnData.firmwareVersion = detectedModelName.Substring(detectStringB.Length+2);
+                    returnData.firmwareVersion = detectedModelName.Substring(detectStringB.Length + detectedModelName.Substring(detectStringB.Length).IndexOf(" "));
                 } else {
                     returnData.firmwareVersion = detectedModelName.Substring(detectStringB.Length);
                 }

@@ -446,6 +446,7 @@ namespace VellaVik
             bool coverOpen = false;
             bool receiptPaperEmpty = false;
             bool receiptPaperNearEmptyInner = false;
+            bool offline = false;
             PrinterStatus status = null;
 
             uint t = (uint) Environment.TickCount;
@@ -494,6 +495,7 @@ namespace VellaVik
                 {
                     status = GetStarPrinterStatus2(readBuffer.ToArray(), StatusType.Basic);
                     compulsionSwitch = status.compulsionSwitch;
+                    offline = status.offline;
                     break;
                 }
                 catch
@@ -531,6 +533,7 @@ namespace VellaVik
                 {
                     status = GetStarPrinterStatus2(readBuffer.ToArray(), StatusType.CoverStatus);
                     coverOpen = status.coverOpen;
+                    offline |= status.offline;
                     break;
                 }
                 catch
@@ -582,6 +585,7 @@ namespace VellaVik
             }
 
             status.compulsionSwitch = compulsionSwitch;
+            status.offline |= offline;
             status.coverOpen = coverOpen;
             status.receiptPaperEmpty = receiptPaperEmpty;
             status.receiptPaperNearEmptyInner = receiptPaperNearEmptyInner;

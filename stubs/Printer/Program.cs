@@ -1,0 +1,22 @@
+// Starts the printer stand-in: dotnet run --project stubs/Printer -- [address] [tcp port] [status] [model]
+using System;
+using System.Threading;
+
+namespace Printer
+{
+	static class Program
+	{
+		static void Main(string[] args)
+		{
+			string address = args.Length > 0 ? args[0] : "127.0.0.2";
+			int port = args.Length > 1 ? int.Parse(args[1]) : 9100;
+			string status = args.Length > 2 ? args[2] : "online";
+			using (var printer = args.Length > 3 ? new VirtualPrinter(address, port, status, args[3]) : new VirtualPrinter(address, port, status))
+			{
+				printer.Start();
+				Console.WriteLine($"Printer {printer.Model} listening on {address}:{port} (TCP) and UDP {VirtualPrinter.SearchPort}, status {status}. Ctrl+C stops it.");
+				Thread.Sleep(Timeout.Infinite);
+			}
+		}
+	}
+}
