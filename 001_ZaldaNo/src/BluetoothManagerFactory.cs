@@ -1,6 +1,4 @@
 using System.Runtime.InteropServices;
-using Windows.Foundation.Metadata;
-using ZaldaNo;
 namespace ZaldaNo
 {
     [System.Runtime.CompilerServices.SpecialName]

@@ -1,10 +1,7 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using Windows.Storage.Streams;
 using System.Runtime.InteropServices.WindowsRuntime;
-using Windows.Foundation;
-using Windows.Foundation.Collections;
 using CodeSetState = ZaldaNo.BarcodeCommandWriter.CodeSetState;
 
 namespace ZaldaNo

@@ -2,15 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Windows.Storage.Streams;
-using Windows.Graphics.Imaging;
-using Windows.Graphics.Display;
-using Windows.Graphics.Printing;
-using Windows.UI.Xaml;
-using Windows.UI.Xaml.Input;
-using Windows.UI.Xaml.Media;
-using Windows.UI.Xaml.Media.Imaging;
-using Windows.UI.Xaml.Controls;
-using Windows.UI.Xaml.Data;
 using System.Runtime.InteropServices.WindowsRuntime;
 
 namespace ZaldaNo

@@ -5,6 +5,9 @@ using System.Threading.Tasks;
 using Windows.Foundation;
 using Windows.Graphics.Imaging;
 using Windows.Storage.Streams;
+using CodePageType = ZaldaNo.DisplayCodePageType;
+using CursorMode = ZaldaNo.DisplayCursorMode;
+using ContrastLevel = ZaldaNo.DisplayContrastMode;
 
 namespace ZaldaNo
 {
@@ -208,65 +211,65 @@ namespace ZaldaNo
             return result;
         }
 
-        void IDisplayCommandBuilder.AppendInternational(InternationalCharacterSet internationalType)
+        void IDisplayCommandBuilder.AppendInternational(DisplayInternationalType internationalType)
         {
             byte internationalCode;
 
             switch (internationalType)
             {
-                case InternationalCharacterSet.USA:
+                case DisplayInternationalType.USA:
                     internationalCode = 0x00;
                     break;
 
-                case InternationalCharacterSet.France:
+                case DisplayInternationalType.France:
                     internationalCode = 0x01;
                     break;
 
-                case InternationalCharacterSet.Germany:
+                case DisplayInternationalType.Germany:
                     internationalCode = 0x02;
                     break;
 
-                case InternationalCharacterSet.UK:
+                case DisplayInternationalType.UK:
                     internationalCode = 0x03;
                     break;
 
-                case InternationalCharacterSet.Denmark:
+                case DisplayInternationalType.Denmark:
                     internationalCode = 0x04;
                     break;
 
-                case InternationalCharacterSet.Sweden:
+                case DisplayInternationalType.Sweden:
                     internationalCode = 0x05;
                     break;
 
-                case InternationalCharacterSet.Italy:
+                case DisplayInternationalType.Italy:
                     internationalCode = 0x06;
                     break;
 
-                case InternationalCharacterSet.Spain:
+                case DisplayInternationalType.Spain:
                     internationalCode = 0x07;
                     break;
 
-                case InternationalCharacterSet.Japan:
+                case DisplayInternationalType.Japan:
                     internationalCode = 0x08;
                     break;
 
-                case InternationalCharacterSet.Norway:
+                case DisplayInternationalType.Norway:
                     internationalCode = 0x09;
                     break;
 
-                case InternationalCharacterSet.Denmark2:
+                case DisplayInternationalType.Denmark2:
                     internationalCode = 0x0a;
                     break;
 
-                case InternationalCharacterSet.Spain2:
+                case DisplayInternationalType.Spain2:
                     internationalCode = 0x0b;
                     break;
 
-                case InternationalCharacterSet.LatinAmerica:
+                case DisplayInternationalType.LatinAmerica:
                     internationalCode = 0x0c;
                     break;
 
-                case InternationalCharacterSet.Korea:
+                case DisplayInternationalType.Korea:
                     internationalCode = 0x0d;
                     break;
 

@@ -1,6 +1,4 @@
 using System;
-using Windows.Storage.Streams;
-using ZaldaNo;
 namespace ZaldaNo
 {
     /// <summary>

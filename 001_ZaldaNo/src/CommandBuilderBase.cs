@@ -3,7 +3,6 @@ using System.Runtime.InteropServices.WindowsRuntime;
 using System.Threading.Tasks;
 using Windows.Foundation;
 using Windows.Graphics.Imaging;
-using Windows.Storage;
 using Windows.Storage.Streams;
 
 namespace ZaldaNo
@@ -13,7 +12,7 @@ namespace ZaldaNo
     /// bytes to a caller's list and an Append method that adds them to this builder's own buffer;
     /// the compatibility helpers below are built only from the Append methods.
     /// </summary>
-    internal abstract class CommandBuilderBase : ICommandBuilder
+    internal abstract partial class CommandBuilderBase : ICommandBuilder
     {
         /// <summary>
         /// Buffer that the Append methods fill. It is created in the constructor, so it is never

@@ -1,7 +1,5 @@
-using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices.WindowsRuntime;
-using System.Text;
 
 namespace ZaldaNo
 {

@@ -1,9 +1,5 @@
 using System;
 using System.Reflection;
-using Windows.Data.Json;
-using Windows.Foundation.Metadata;
-using System.Runtime.InteropServices.WindowsRuntime;
-using Windows.Foundation;
 
 namespace ZaldaNo
 {    

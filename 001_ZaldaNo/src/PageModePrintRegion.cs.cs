@@ -11,11 +11,12 @@ namespace ZaldaNo
 	[Windows.Foundation.Metadata.Activatable(typeof(IPageModePrintRegionFactory), 17498112u)]
 	public sealed class PageModePrintRegion : PageModeRegionBase, Windows.Foundation.IStringable
 	{
-		public extern PageModePrintRegion([System.Runtime.InteropServices.InAttribute()] int x, [System.Runtime.InteropServices.InAttribute()] int y, [System.Runtime.InteropServices.InAttribute()] int width, [System.Runtime.InteropServices.InAttribute()] int height);
+		internal readonly PrintRegion Region;
+		public PageModePrintRegion([System.Runtime.InteropServices.InAttribute()] int x, [System.Runtime.InteropServices.InAttribute()] int y, [System.Runtime.InteropServices.InAttribute()] int width, [System.Runtime.InteropServices.InAttribute()] int height) { Region = new PrintRegion(x, y, width, height); }
 		/// <summary>
 		/// Explicit IStringable implementation, so Windows Runtime callers reach it through the
 		/// interface.
 		/// </summary>
-		extern string Windows.Foundation.IStringable.ToString();
+		string Windows.Foundation.IStringable.ToString() => ToString();
 	}
 }

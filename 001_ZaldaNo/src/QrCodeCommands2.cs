@@ -5,7 +5,6 @@ using System.Runtime.InteropServices.WindowsRuntime;
 using System.Text;
 using Windows.Storage.Streams;
 using ZXing;
-using ZXing.QrCode;
 
 namespace ZaldaNo
 {
@@ -80,7 +79,7 @@ namespace ZaldaNo
 
             string text = Encoding.UTF8.GetString(dataArray, 0, dataArray.Length);
 
-            BarcodeWriter writer = new BarcodeWriter();
+            BarcodeWriterPixelData writer = new BarcodeWriterPixelData();
             writer.Format = ZXing.BarcodeFormat.QR_CODE;
             writer.Options.Width = 1;
             writer.Options.Height = 1;
@@ -90,13 +89,13 @@ namespace ZaldaNo
             var pixelData = writer.Write(text);
 
             writer.Options.Width = pixelData.Width * cell;
-            writer.Options.Height = pixelData.Heigth * cell;
+            writer.Options.Height = pixelData.Height * cell;
 
             pixelData = writer.Write(text);
 
-            byte[] pixels = pixelData.Pixel;
+            byte[] pixels = pixelData.Pixels;
             int width = pixelData.Width;
-            int height = pixelData.Heigth;
+            int height = pixelData.Height;
 
             bool useCompressionMode = true;
             if (width > 1024) width = 1024;

@@ -9,6 +9,9 @@ using Windows.Devices.Enumeration;
 using Windows.Devices.Enumeration.Pnp;
 using Windows.Foundation;
 using Windows.Storage.Streams;
+using ManagerType = ZaldaNo.QuaveNiaManagerType;
+using OperationError = ZaldaNo.ResultException;
+using Status = VellaVik.PrinterStatus;
 
 namespace ZaldaNo
 {
@@ -18,7 +21,7 @@ namespace ZaldaNo
     [Windows.Foundation.Metadata.Threading(Windows.Foundation.Metadata.ThreadingModel.Both)]
     [Windows.Foundation.Metadata.Version(17498112u)]
     [Windows.Foundation.Metadata.Activatable(typeof(IQuaveNiaManagerFactory), 17498112u)]
-    internal sealed partial class QuaveNiaManager2 : IQuaveNiaManager
+    public sealed partial class QuaveNiaManager : IQuaveNiaManager
     {
         private class SemaphoreLock : IDisposable
         {
@@ -161,7 +164,7 @@ namespace ZaldaNo
 
         public event EventHandler<Object> StatusUpdatedEvent;
 
-        public QuaveNiaManager2([In] ManagerType type, [In] String portName, [In] String portSettings, [In] int timeout)
+        public QuaveNiaManager([In] ManagerType type, [In] String portName, [In] String portSettings, [In] int timeout)
         {
             _Type = type;
             _PortName = portName;
@@ -179,7 +182,7 @@ namespace ZaldaNo
             _Semaphore = new SemaphoreSlim(1, 1);
         }
 
-        ~QuaveNiaManager2()
+        ~QuaveNiaManager()
         {
         }
 

@@ -9,16 +9,16 @@ namespace ZaldaNo
 	[Windows.Foundation.Metadata.Version(17498112u)]
 	[Windows.Foundation.Metadata.Activatable(17498112u)]
 	[Windows.Foundation.Metadata.Static(typeof(ISoundSettingStatic), 17498112u)]
-	public sealed class SoundSetting : SoundSettingBase, Windows.Foundation.IStringable
+	public sealed class SoundSetting : SoundSetting2, Windows.Foundation.IStringable
 	{
-		public extern SoundSetting();
+		public SoundSetting() { }
 		/// <summary>
 		/// VolumeMax, VolumeMin and VolumeOff are static read-only values for callers to use when
 		/// choosing a volume.
 		/// </summary>
-		public static extern int VolumeMax { get; }
-		public static extern int VolumeMin { get; }
-		public static extern int VolumeOff { get; }
-		extern string Windows.Foundation.IStringable.ToString();
+		public static new int VolumeMax => SoundSetting2.VolumeMax;
+		public static new int VolumeMin => SoundSetting2.VolumeMin;
+		public static new int VolumeOff => SoundSetting2.VolumeOff;
+		string Windows.Foundation.IStringable.ToString() => ToString();
 	}
 }

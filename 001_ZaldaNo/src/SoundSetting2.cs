@@ -6,7 +6,7 @@ namespace ZaldaNo
     ///static portion of SoundSetting is available ,too.
     ///Example:SoundSetting.VolumeOff
     /// </summary>
-    internal sealed class SoundSetting2 : SoundSettingBase
+    public class SoundSetting2 : SoundSettingBase
     {
         private List<string> editedProperty { get; set; } = new List<string>();
 

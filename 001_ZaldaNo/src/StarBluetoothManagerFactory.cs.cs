@@ -14,7 +14,7 @@ namespace ZaldaNo
 		/// Returns a VellaVik.StarBluetoothManager for the given port name, settings, timeout and
 		/// emulation; the emulation picks the command set the manager works with.
 		/// </summary>
-		public static extern VellaVik.StarBluetoothManager GetManager([System.Runtime.InteropServices.InAttribute()] string portName, [System.Runtime.InteropServices.InAttribute()] string portSettings, [System.Runtime.InteropServices.InAttribute()] int timeout, [System.Runtime.InteropServices.InAttribute()] ZaldaNo.Emulation emulation);
-		extern string Windows.Foundation.IStringable.ToString();
+		public static VellaVik.StarBluetoothManager GetManager([System.Runtime.InteropServices.InAttribute()] string portName, [System.Runtime.InteropServices.InAttribute()] string portSettings, [System.Runtime.InteropServices.InAttribute()] int timeout, [System.Runtime.InteropServices.InAttribute()] ZaldaNo.Emulation emulation) => BluetoothManagerFactory.GetManager(portName, portSettings, timeout, (EmulationType)emulation);
+		string Windows.Foundation.IStringable.ToString() => ToString();
 	}
 }

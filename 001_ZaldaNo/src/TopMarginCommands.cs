@@ -26,19 +26,19 @@ namespace ZaldaNo
             commandsList.AddRange(new byte[]{0x1b, 0x1e, 0x54, (byte)margin});
         }
 
-        public static void Reserved(List<byte> commandsList, int margin)
+        public static void SetTopMargin(List<byte> commandsList, int margin)
         {
         }
 
-        public static void Reserved2(List<byte> commandsList, int margin)
+        public static void AppendTopMarginLegacy(List<byte> commandsList, int margin)
         {
         }
 
-        public static void Reserved3(List<byte> commandsList, int margin)
+        public static void AppendTopMargin(List<byte> commandsList, int margin)
         {
         }
 
-        public static void Reserved4(List<byte> commandsList, int margin)
+        public static void AppendTopMarginVariant(List<byte> commandsList, int margin)
         {
         }
     }

@@ -17,7 +17,7 @@ namespace ZaldaNo
             commandsList.AddRange(new byte[]{0x1b, 0x2d, (byte)modes[underLine]});
         }
 
-        public static void Reserved(List<byte> commandsList, bool underLine)
+        public static void AppendUnderline(List<byte> commandsList, bool underLine)
         {
         }
 
@@ -25,7 +25,7 @@ namespace ZaldaNo
         /// Sends the same mode byte under both the ESC and FS prefixes so that both underline
         /// settings match. On is '2', not '1'.
         /// </summary>
-        public static void AppendUnderlineWithKanjiBytes(List<byte> commandsList, bool underLine)
+        public static void SetUnderline(List<byte> commandsList, bool underLine)
         {
             Dictionary<bool, char> underlineModes = new Dictionary<bool, char>();
             underlineModes.Add(false, '0');
@@ -38,7 +38,7 @@ namespace ZaldaNo
         /// <summary>
         /// Identical to the kanji variant's ESC part: on is '2', written only under the ESC prefix.
         /// </summary>
-        public static void AppendThickUnderlineBytes(List<byte> commandsList, bool underLine)
+        public static void AppendUnderlineBytesAlt(List<byte> commandsList, bool underLine)
         {
             Dictionary<bool, char> underlineModes = new Dictionary<bool, char>();
             underlineModes.Add(false, '0');

@@ -110,7 +110,7 @@ namespace ZaldaNo {
     
     /// <summary>Represents alignment positions.</summary>
     [global::Windows.Foundation.Metadata.VersionAttribute(17498112)]
-    internal enum AlignmentPosition : int {
+    public enum AlignmentPosition : int {
         
         /// <summary>Left alignment.</summary>
         Left = 0,
@@ -124,7 +124,7 @@ namespace ZaldaNo {
     
     /// <summary>Represents one-dimensional barcode symbologies.</summary>
     [global::Windows.Foundation.Metadata.VersionAttribute(17498112)]
-    internal enum BarcodeSymbology : int {
+    public enum BarcodeSymbology : int {
         
         /// <summary>UPC-E.</summary>
         UPCE = 0,
@@ -156,7 +156,7 @@ namespace ZaldaNo {
     
     /// <summary>Represents barcode width modes.</summary>
     [global::Windows.Foundation.Metadata.VersionAttribute(17498112)]
-    internal enum BarcodeWidth : int {
+    public enum BarcodeWidth : int {
         
         /// <summary>Mode1.</summary>
         Mode1 = 0,
@@ -229,7 +229,7 @@ namespace ZaldaNo {
     
     /// <summary>Represents image rotations.</summary>
     [global::Windows.Foundation.Metadata.VersionAttribute(17498112)]
-    internal enum ImageRotation : int {
+    public enum ImageRotation : int {
         
         /// <summary>No rotation.</summary>
         Normal = 0,
@@ -246,7 +246,7 @@ namespace ZaldaNo {
     
     /// <summary>Represents black mark settings.</summary>
     [global::Windows.Foundation.Metadata.VersionAttribute(17498112)]
-    internal enum BlackMarkType : int {
+    public enum BlackMarkType : int {
         
         /// <summary>Invalid.</summary>
         Invalid = 0,
@@ -260,7 +260,7 @@ namespace ZaldaNo {
     
     /// <summary>Represents CJK fonts.</summary>
     [global::Windows.Foundation.Metadata.VersionAttribute(17498112)]
-    internal enum CjkFont : int {
+    public enum CjkFont : int {
         
         /// <summary>Japanese.</summary>
         Japanese = 0,
@@ -277,7 +277,7 @@ namespace ZaldaNo {
     
     /// <summary>Represents printer code pages.</summary>
     [global::Windows.Foundation.Metadata.VersionAttribute(17498112)]
-    internal enum CodePage : int {
+    public enum CodePage : int {
         /// <summary>
         /// Each value is the member's position in this list, not the code page number. CP437 is 0,
         /// CP1252 is 25, and UTF8 and Blank come last at 41 and 42. Adding a member anywhere but
@@ -334,7 +334,7 @@ namespace ZaldaNo {
     
     /// <summary>Represents paper cut actions.</summary>
     [global::Windows.Foundation.Metadata.VersionAttribute(17498112)]
-    internal enum CommandAction : int {
+    public enum CommandAction : int {
         
         /// <summary>Full cut.</summary>
         FullCut = 0,
@@ -457,17 +457,17 @@ namespace ZaldaNo {
     
     /// <summary>Represents font styles.</summary>
     [global::Windows.Foundation.Metadata.VersionAttribute(17498112)]
-    internal enum FontStyle : int {
+    public enum FontStyle : int {
         /// <summary>
-        /// There are only two slots, with SlotA at 0 as the default.
+        /// There are only two slots, with A at 0 as the default.
         /// </summary>
-        SlotA = 0,
-        SlotB = 1,
+        A = 0,
+        B = 1,
     }
     
     /// <summary>Represents hold print settings.</summary>
     [global::Windows.Foundation.Metadata.VersionAttribute(17498112)]
-    internal enum HoldPrintType : int {
+    public enum HoldPrintType : int {
         /// <summary>
         /// Default (2) is a separate value from both Valid and Invalid, so it cannot be tested as
         /// either one.
@@ -479,7 +479,7 @@ namespace ZaldaNo {
     
     /// <summary>Represents initialization modes.</summary>
     [global::Windows.Foundation.Metadata.VersionAttribute(17498112)]
-    internal enum InitializationMode : int {
+    public enum InitializationMode : int {
         /// <summary>
         /// Command is the only member, at 0, so every value of this type that is left unset is
         /// Command.
@@ -489,7 +489,7 @@ namespace ZaldaNo {
     
     /// <summary>Represents international character types of the printer.</summary>
     [global::Windows.Foundation.Metadata.VersionAttribute(17498112)]
-    internal enum InternationalType : int {
+    public enum InternationalType : int {
         /// <summary>
         /// The first fourteen members, USA = 0 through Korea = 13, have the same numbers as in
         /// InternationalCharSet.
@@ -518,7 +518,7 @@ namespace ZaldaNo {
     
     /// <summary>Represents label settings.</summary>
     [global::Windows.Foundation.Metadata.VersionAttribute(17498112)]
-    internal enum LabelType : int {
+    public enum LabelType : int {
         /// <summary>
         /// This list has the same layout as BlackMarkType: Invalid 0, Valid 1, ValidWithDetection
         /// 2.
@@ -530,7 +530,7 @@ namespace ZaldaNo {
     
     /// <summary>Represents logo sizes.</summary>
     [global::Windows.Foundation.Metadata.VersionAttribute(17498112)]
-    internal enum LogoSize : int {
+    public enum LogoSize : int {
         /// <summary>
         /// The numbers work out so that DoubleWidthDoubleHeight (3) equals DoubleWidth |
         /// DoubleHeight (1 | 2).
@@ -555,7 +555,7 @@ namespace ZaldaNo {
     
     /// <summary>Represents storage areas.</summary>
     [global::Windows.Foundation.Metadata.VersionAttribute(17498112)]
-    internal enum StorageArea : int {
+    public enum StorageArea : int {
         /// <summary>
         /// The value is the area number minus 1: Area1 is 0 and Area2 is 1.
         /// </summary>
@@ -565,7 +565,7 @@ namespace ZaldaNo {
     
     /// <summary>Represents paper present settings.</summary>
     [global::Windows.Foundation.Metadata.VersionAttribute(17498112)]
-    internal enum PaperPresentStatus : int {
+    public enum PaperPresentStatus : int {
         /// <summary>
         /// Default (2) is a separate value from Valid and Invalid, the same layout as
         /// HoldPrintType.
@@ -577,9 +577,9 @@ namespace ZaldaNo {
     
     /// <summary>Represents operation results.</summary>
     [global::Windows.Foundation.Metadata.VersionAttribute(17498112)]
-    internal enum OperationResult : int {
+    public enum Result : int {
         /// <summary>
-        /// Invalid is 0, so an OperationResult that was never assigned reads as Invalid rather than
+        /// Invalid is 0, so a Result that was never assigned reads as Invalid rather than
         /// Success or Failure.
         /// </summary>
         Invalid = 0,
@@ -589,7 +589,7 @@ namespace ZaldaNo {
     
     /// <summary>Represents PDF417 error correction levels.</summary>
     [global::Windows.Foundation.Metadata.VersionAttribute(17498112)]
-    internal enum Pdf417Level : int {
+    public enum Pdf417Level : int {
         /// <summary>
         /// The value is the same as the error correction level in the name, ECC0 = 0 through ECC8 =
         /// 8.
@@ -607,7 +607,7 @@ namespace ZaldaNo {
     
     /// <summary>Represents peripheral channels.</summary>
     [global::Windows.Foundation.Metadata.VersionAttribute(17498112)]
-    internal enum PeripheralChannel : int {
+    public enum PeripheralChannel : int {
         /// <summary>
         /// The value is the channel number minus 1: No1 is 0 and No2 is 1.
         /// </summary>
@@ -617,7 +617,7 @@ namespace ZaldaNo {
     
     /// <summary>Represents printable areas.</summary>
     [global::Windows.Foundation.Metadata.VersionAttribute(17498112)]
-    internal enum PrintableArea : int {
+    public enum PrintableArea : int {
         /// <summary>
         /// Standard is 0 and is the default. Type1 through Type4 follow at 1 to 4.
         /// </summary>
@@ -630,7 +630,7 @@ namespace ZaldaNo {
     
     /// <summary>Represents QR code error correction levels.</summary>
     [global::Windows.Foundation.Metadata.VersionAttribute(17498112)]
-    internal enum QrCodeLevel : int {
+    public enum QrCodeLevel : int {
         /// <summary>
         /// L, M, Q and H are the four QR error correction levels, numbered 0 to 3 in order of
         /// increasing correction.
@@ -643,7 +643,7 @@ namespace ZaldaNo {
     
     /// <summary>Represents QR code models.</summary>
     [global::Windows.Foundation.Metadata.VersionAttribute(17498112)]
-    internal enum QrCodeModel : int {
+    public enum QrCodeModel : int {
         /// <summary>
         /// The value is the model number minus 1: No1 is 0 and No2 is 1.
         /// </summary>
@@ -664,7 +664,7 @@ namespace ZaldaNo {
     
     /// <summary>Represents sound channels.</summary>
     [global::Windows.Foundation.Metadata.VersionAttribute(17498112)]
-    internal enum SoundChannel : int {
+    public enum SoundChannel : int {
         /// <summary>
         /// The value is the channel number minus 1, the same layout as PeripheralChannel.
         /// </summary>
@@ -674,7 +674,7 @@ namespace ZaldaNo {
     
     /// <summary>Represents connection states.</summary>
     [global::Windows.Foundation.Metadata.VersionAttribute(17498112)]
-    internal enum ConnectAction : int {
+    public enum BarcodeReaderState : int {
         /// <summary>
         /// Invalid (0) and Impossible (1) come before the real actions, so Connect and Disconnect
         /// start at 2. Testing for nonzero does not mean an action took place.
@@ -687,9 +687,9 @@ namespace ZaldaNo {
     
     /// <summary>Represents open and close states.</summary>
     [global::Windows.Foundation.Metadata.VersionAttribute(17498112)]
-    internal enum CoverState : int {
+    public enum PrinterCoverState : int {
         /// <summary>
-        /// The layout is the same as DrawerState: Invalid 0, Impossible 1, Open 2, Close 3.
+        /// The layout is the same as CashDrawerState: Invalid 0, Impossible 1, Open 2, Close 3.
         /// </summary>
         Invalid = 0,
         Impossible = 1,
@@ -699,9 +699,9 @@ namespace ZaldaNo {
     
     /// <summary>Represents open and close states.</summary>
     [global::Windows.Foundation.Metadata.VersionAttribute(17498112)]
-    internal enum DrawerState : int {
+    public enum CashDrawerState : int {
         /// <summary>
-        /// The layout is the same as CoverState, so the two types share numbers but not names.
+        /// The layout is the same as PrinterCoverState, so the two types share numbers but not names.
         /// </summary>
         Invalid = 0,
         Impossible = 1,
@@ -711,7 +711,7 @@ namespace ZaldaNo {
     
     /// <summary>Represents paper states.</summary>
     [global::Windows.Foundation.Metadata.VersionAttribute(17498112)]
-    internal enum PaperStatus : int {
+    public enum PrinterPaperState : int {
         /// <summary>
         /// Invalid and Impossible take 0 and 1. The paper levels start at 2: Ready, NearEmpty,
         /// Empty.
@@ -725,7 +725,7 @@ namespace ZaldaNo {
     
     /// <summary>Represents online states.</summary>
     [global::Windows.Foundation.Metadata.VersionAttribute(17498112)]
-    internal enum OnlineStatus : int {
+    public enum PrinterOnlineState : int {
         /// <summary>
         /// Invalid and Impossible take 0 and 1, so Online is 2 and Offline is 3.
         /// </summary>
@@ -1051,6 +1051,14 @@ namespace ZaldaNo {
             /// <summary>Gets a command.</summary>
             get;
         }
+        /// <summary>Adds the command to play a sound stored in the speaker.</summary>
+        /// <param name="setting">The sound setting.</param>
+        void AppendSound(ZaldaNo.SoundSetting setting);
+
+        /// <summary>Adds the command to store sound data (a WAV file) in the speaker and play it.</summary>
+        /// <param name="data">The sound data.</param>
+        /// <param name="setting">The sound setting.</param>
+        void AppendSoundData(byte[] data, ZaldaNo.SoundSetting setting);
     }
     
     /// <summary>Represents the factory that creates the PageModePrintRegion class.</summary>
@@ -1076,6 +1084,14 @@ namespace ZaldaNo {
         /// <summary>Creates the commands to send to the device.</summary>
         /// <returns>The commands to send.</returns>
         global::Windows.Storage.Streams.IBuffer CreateSendCommands();
+        /// <summary>Parses the reply of the device.</summary>
+        /// <param name="buffer">The reply.</param>
+        /// <returns>Success when the reply is complete; Invalid otherwise.</returns>
+        ZaldaNo.Result Parse(global::Windows.Storage.Streams.IBuffer buffer);
+
+        /// <summary>Creates the commands to receive from the device.</summary>
+        /// <returns>The commands to send.</returns>
+        global::Windows.Storage.Streams.IBuffer CreateReceiveCommands();
     }
     
     /// <overloads>

@@ -7,5 +7,9 @@ namespace VellaVik
 		StarDeviceTypeDesktopPrinter = 0,
 		/// <summary>Represent mobile model. E.g. mPOP, mPOP</summary>
 		StarDeviceTypePortablePrinter = 1,
+		/// <summary>Represent thermal desktop model, as StarDeviceTypeDesktopPrinter.</summary>
+		ThermalPrinter = 0,
+		/// <summary>Represent the other models, as StarDeviceTypePortablePrinter.</summary>
+		Advance = 1,
 	}
 }

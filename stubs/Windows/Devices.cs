@@ -79,3 +79,20 @@ namespace Windows.Devices.Bluetooth.Rfcomm
 		}
 	}
 }
+
+namespace Windows.Devices.Enumeration
+{
+	/// <summary>Watches devices; nothing here starts one.</summary>
+	public sealed class DeviceWatcher { }
+}
+
+namespace Windows.Devices.Enumeration.Pnp
+{
+	/// <summary>Watches Plug and Play objects; nothing here starts one.</summary>
+	public sealed class PnpObjectWatcher { }
+
+	public sealed class PnpObject
+	{
+		public System.Collections.Generic.IReadOnlyDictionary<string, object> Properties { get; } = new System.Collections.Generic.Dictionary<string, object>();
+	}
+}

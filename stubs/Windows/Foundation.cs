@@ -109,10 +109,10 @@ namespace Windows.Foundation.Metadata
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class StaticAttribute : Attribute { public StaticAttribute(Type type, uint version) { } }
 
-	[AttributeUsage(AttributeTargets.All)]
+	[AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
 	public sealed class MarshalingBehaviorAttribute : Attribute { public MarshalingBehaviorAttribute(MarshalingType behavior) { } }
 
-	[AttributeUsage(AttributeTargets.All)]
+	[AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
 	public sealed class ThreadingAttribute : Attribute { public ThreadingAttribute(ThreadingModel model) { } }
 
 	[AttributeUsage(AttributeTargets.Method | AttributeTargets.Constructor)]
