@@ -718,6 +718,9 @@ namespace StarSoundConverter
                 // second, a start of 1.5 and an end of 3.0 give a start of 264600 and a length of
                 // 264600.
                 int endPosition = (int)(endSecond * sound.WaveFormat.AverageBytesPerSecond) - startPosition;
+                // Both are cut down to whole sample frames, which the reader needs.
+                startPosition -= startPosition % sound.BlockAlign;
+                endPosition -= endPosition % sound.BlockAlign;
                 byte[] conversionStreamBuffer = new byte[endPosition];
                 sound.Position = startPosition;
                 // The stream may return fewer bytes near its end, so only readBytes are written.
