@@ -334,7 +334,7 @@ namespace ZaldaNo
                         {
                             case CodeSetState.ShiftOnce:
                                 codeSet = CodeSetState.Alphanumeric;
-                                break;
+                                goto case CodeSetState.Alphanumeric;
                             default:
                                 // '%' marks an escape in the legacy output, so a literal '%' is
                                 // sent as '%0'.
@@ -356,7 +356,7 @@ namespace ZaldaNo
                                 break;
                             case CodeSetState.ShiftLock:
                                 codeSet = CodeSetState.UpperCase;
-                                break;
+                                goto default;
                             case CodeSetState.Alphanumeric:
                                 if (data[i] == 37)
                                 {

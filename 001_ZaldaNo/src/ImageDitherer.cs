@@ -140,24 +140,22 @@ namespace ZaldaNo
                                                 ExifOrientationMode.IgnoreExifOrientation,
                                                 ColorManagementMode.ColorManageToSRgb);
             byte[] received = pixelData.DetachPixelData();
-            // The bitmap uses width, not _width, as its row length, so both must agree with the
-            // decoder's output or rows will shear.
-            WriteableBitmap bitmap = new WriteableBitmap((int)width, (int)_height);
-            using (var stream = bitmap.PixelBuffer.AsStream())
-            {
-                await stream.WriteAsync(received, 0, received.Length);
-            }
-            _pixels = null;
-            _pixels = bitmap.PixelBuffer.ToArray();
-            // Diffusion runs before the swap below, while _width and _height still describe the
-            // rotated buffer's layout.
-            if (diffusion) ApplyFloydSteinbergDiffusion(width);
+            // The decoder's output is in the rotated frame, so the sizes are swapped before the
+            // pixels are laid out and diffused.
             if (isRotated == true)
             {
                 var temp = _height;
                 _height = _width;
                 _width = temp;
             }
+            WriteableBitmap bitmap = new WriteableBitmap((int)_width, (int)_height);
+            using (var stream = bitmap.PixelBuffer.AsStream())
+            {
+                await stream.WriteAsync(received, 0, received.Length);
+            }
+            _pixels = null;
+            _pixels = bitmap.PixelBuffer.ToArray();
+            if (diffusion) ApplyFloydSteinbergDiffusion(_width);
             try
             {
                 // The extra 7 columns and rows are filled with white so reads past the picture's

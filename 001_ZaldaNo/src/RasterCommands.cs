@@ -713,6 +713,8 @@ namespace ZaldaNo
                     if (upper_line == -1)
                     {
                         number_of_lines = i;
+                        // The blank row is not sent, so its bytes are taken back.
+                        one_bit_image_data_pointer -= width1;
                         break;
                     }
                     stripe_yaxis++;

@@ -25,18 +25,18 @@ namespace ZaldaNo
 			}
 
 			string[] errItemNames = setting.GetSettingNamesExcludingAll(
-				new string[] { "Code", "SoundNumber", "Count", "Delay", "Interval" }
+				new string[] { SoundPropertyNames.Area, "SoundNumber", "Count", "Delay", "Interval" }
 			);
 			if (errItemNames.Length != 0)
 			{
 				throw new ArgumentException(JoinPropertyNames(errItemNames), "setting");
 			}
 
-			if (setting.HasSetting("Code") && !setting.HasSetting("SoundNumber"))
+			if (setting.HasSetting(SoundPropertyNames.Area) && !setting.HasSetting("SoundNumber"))
 			{
-				throw new ArgumentException("Set to Code item is necessary.", "Code");
+				throw new ArgumentException("Set to Code item is necessary.", SoundPropertyNames.Area);
 			}
-			else if(!setting.HasSetting("Code") && setting.HasSetting("SoundNumber"))
+			else if(!setting.HasSetting(SoundPropertyNames.Area) && setting.HasSetting("SoundNumber"))
 			{
 				throw new ArgumentException("Set to Code item is necessary.", "SoundNumber");
 			}

@@ -68,7 +68,7 @@ namespace ZaldaNo
 
             if (setting.HasSetting(SoundPropertyNames.SoundNumber) || setting.HasSetting(SoundPropertyNames.Area) || setting.HasSetting(SoundPropertyNames.Volume))
             {
-                new InvalidOperationException();
+                throw new InvalidOperationException();
                 return;
             }
 

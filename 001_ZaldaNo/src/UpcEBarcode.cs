@@ -56,7 +56,7 @@ namespace ZaldaNo
 
                 if (dc[0] == 0x30 && dc[6] == 0x30 && dc[7] == 0x30)
                 {
-                    if (dc[0] == 0x34 && dc[6] == 0x35)
+                    if (dc[4] == 0x30 && dc[5] == 0x30)
                     {
                         if (dc[3] >= 0x30 && dc[3] <= 0x32)
                         {

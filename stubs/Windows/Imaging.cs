@@ -56,7 +56,9 @@ namespace Windows.Graphics.Imaging
 		/// <summary>Decodes an image file (PNG, JPEG, BMP, GIF, ...) from a stream.</summary>
 		public static IAsyncOperation<BitmapDecoder> CreateAsync(Stream stream)
 		{
-			var image = SKBitmap.Decode(stream) ?? throw new ArgumentException("The stream holds no image that can be decoded.");
+			var bytes = new MemoryStream();
+			stream.CopyTo(bytes);
+			var image = SKBitmap.Decode(bytes.ToArray()) ?? throw new ArgumentException("The stream holds no image that can be decoded.");
 			return Task.FromResult(new BitmapDecoder(image)).AsAsyncOperation();
 		}
 
