@@ -296,7 +296,9 @@ namespace ZaldaNo
             }
             else
             {
-                ConnectOperation = new AsyncOperationWrapper(openPort(1).AsAsyncOperation());
+                // The wrapper is in place before the port opens, so a failure reported at once reaches it.
+                ConnectOperation = new AsyncOperationWrapper(null);
+                ConnectOperation.BaseOperation = openPort(1).AsAsyncOperation();
             }
 
             return ConnectOperation;
