@@ -11,8 +11,8 @@ namespace VellaVik
 		/// <param name="timeout">The length of time(millisecond).If a process does not start within the time haven't set, a timeout happens. Default value is 10,000msec, Set 0 means Infinite wait.</param>
 		public Port(int timeout)
 		{
-			connection = new PortConnection(timeout == 0 ? -1 : timeout);
 			defaultPortTimeOut = timeout == 0 ? -1 : timeout;
+			connection = new PortConnection(defaultPortTimeOut);
 		}
 	}
 }
