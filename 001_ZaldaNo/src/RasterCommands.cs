@@ -1469,15 +1469,14 @@ namespace ZaldaNo
             {
                 if (wait_mode_line_num > 255)
                 {
-                    // Trailing blank rows use a different command from the feeds sent between
-                    // stripes, again in chunks of at most 255.
-                    command_list.Add(new byte[] { 0x1B, 0x33, 255 });
+                    // Trailing blank rows are fed as between stripes, in chunks of at most 255.
+                    command_list.Add(new byte[] { 0x1B, 0x4A, 255 });
                     command_length += 3;
                     wait_mode_line_num -= 255;
                 }
                 else
                 {
-                    command_list.Add(new byte[] { 0x1B, 0x33, (byte)(wait_mode_line_num) });
+                    command_list.Add(new byte[] { 0x1B, 0x4A, (byte)(wait_mode_line_num) });
                     command_length += 3;
                     wait_mode_line_num = 0;
                 }

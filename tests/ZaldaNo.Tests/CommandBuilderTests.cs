@@ -215,6 +215,21 @@ namespace ZaldaNo.Tests
 			Assert.Equal(Hex("1B-1D-61-30-1B-1D-53-01-02-00-04-00-00-FF-00-FF-00-FF-00-FF-00-1B-49-08-1B-1D-61-30"), builder.GetCommands().ToArray());
 		}
 
+		[Fact]
+		public async Task EscPosPageModeBitmapFeedsItsTrailingBlankRows()
+		{
+			var builder = QuaveNia.CreateCommandBuilder(Emulation.EscPos);
+			builder.BeginPageMode(new PageModePrintRegion(0, 0, 100, 100), ImageRotation.Normal);
+			builder.GetCommands();
+
+			await builder.AppendBitmapAsync(await Image(16, 48, 8, 4), false);
+
+			// One 24-dot stripe (ESC * 33), its feed, then the blank second stripe fed the same way.
+			var output = builder.GetCommands().ToArray();
+			Assert.Equal(Hex("1B-61-30-1B-2A-21-10-00-F0-00-00"), output.Take(11));
+			Assert.Equal(Hex("1B-4A-18-1B-4A-18-1B-61-30"), output.Skip(output.Length - 9));
+		}
+
 		[Theory]
 		[InlineData(Emulation.StarPRNT, "1B-1D-50-30-1B-1D-50-32-30-1B-1D-50-33-0A-00-14-00-2C-01-90-01-1B-1D-50-34-32-00-1B-1D-50-37")]
 		[InlineData(Emulation.EscPos, "1B-4C-1B-54-30-1B-57-0A-00-14-00-2C-01-90-01-1D-24-32-00-0C")]
