@@ -4,17 +4,12 @@ namespace NAudio.Wave
 {
     public class WaveOut : System.IDisposable
     {
-        /// <summary>The sound handed to the device.</summary>
-        public IWaveProvider Source { get; private set; }
-
         public void Init(IWaveProvider waveProvider)
         {
-            Source = waveProvider;
         }
 
         public void Dispose()
         {
-            Source = null;
         }
     }
 }

@@ -28,8 +28,6 @@ namespace Windows.Networking
 		}
 
 		public string DisplayName { get; }
-		public string CanonicalName => DisplayName;
-		public string RawName => DisplayName;
 		public HostNameType Type { get; }
 		public Connectivity.IPInformation IPInformation { get; internal set; }
 	}
@@ -40,7 +38,6 @@ namespace Windows.Networking.Connectivity
 	public sealed class NetworkAdapter
 	{
 		public uint IanaInterfaceType { get; internal set; }
-		public Guid NetworkAdapterId { get; internal set; }
 	}
 
 	public sealed class IPInformation
@@ -51,7 +48,6 @@ namespace Windows.Networking.Connectivity
 
 	public sealed class ConnectionProfile
 	{
-		public string ProfileName { get; internal set; }
 	}
 
 	public static class NetworkInformation
@@ -60,7 +56,7 @@ namespace Windows.Networking.Connectivity
 
 		public static IReadOnlyList<HostName> GetHostNames()
 		{
-			var adapter = new NetworkAdapter { IanaInterfaceType = 6, NetworkAdapterId = Guid.Empty };
+			var adapter = new NetworkAdapter { IanaInterfaceType = 6 };
 			return Setting.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(entry =>
 			{
 				var parts = entry.Trim().Split('/');
@@ -72,7 +68,7 @@ namespace Windows.Networking.Connectivity
 		}
 
 		public static ConnectionProfile GetInternetConnectionProfile() =>
-			GetHostNames().Count > 0 ? new ConnectionProfile { ProfileName = "Ethernet" } : null;
+			GetHostNames().Count > 0 ? new ConnectionProfile() : null;
 	}
 }
 
@@ -100,13 +96,11 @@ namespace Windows.Networking.Sockets
 		internal StreamSocket Owner;
 
 		public string LocalPort => Owner.Client?.Client?.LocalEndPoint is IPEndPoint e ? e.Port.ToString() : "";
-		public HostName RemoteAddress => Owner.Remote;
 	}
 
 	public sealed class StreamSocket : IDisposable
 	{
 		internal TcpClient Client;
-		internal HostName Remote;
 
 		public StreamSocket()
 		{
@@ -140,7 +134,6 @@ namespace Windows.Networking.Sockets
 				throw;
 			}
 			Client = client;
-			Remote = remoteHostName;
 		}
 
 		public void Dispose()
@@ -154,15 +147,10 @@ namespace Windows.Networking.Sockets
 	{
 		readonly byte[] data;
 
-		internal DatagramSocketMessageReceivedEventArgs(byte[] data, HostName remoteAddress, string remotePort)
+		internal DatagramSocketMessageReceivedEventArgs(byte[] data)
 		{
 			this.data = data;
-			RemoteAddress = remoteAddress;
-			RemotePort = remotePort;
 		}
-
-		public HostName RemoteAddress { get; }
-		public string RemotePort { get; }
 
 		public DataReader GetDataReader() => DataReader.FromBuffer(System.Runtime.InteropServices.WindowsRuntime.WindowsRuntimeBufferExtensions.AsBuffer(data));
 	}
@@ -176,11 +164,9 @@ namespace Windows.Networking.Sockets
 
 		public IAsyncAction BindEndpointAsync(HostName localHostName, string localServiceName)
 		{
-			Bind(new IPEndPoint(localHostName == null ? IPAddress.Any : IPAddress.Parse(localHostName.DisplayName), int.Parse(localServiceName)));
+			Bind(new IPEndPoint(IPAddress.Parse(localHostName.DisplayName), int.Parse(localServiceName)));
 			return Task.CompletedTask.AsAsyncAction();
 		}
-
-		public IAsyncAction BindServiceNameAsync(string localServiceName) => BindEndpointAsync(null, localServiceName);
 
 		void Bind(IPEndPoint local)
 		{
@@ -203,10 +189,9 @@ namespace Windows.Networking.Sockets
 				{
 					return;
 				}
-				var from = (IPEndPoint)result.RemoteEndPoint;
 				var data = new byte[result.ReceivedBytes];
 				Array.Copy(buffer, data, data.Length);
-				MessageReceived?.Invoke(this, new DatagramSocketMessageReceivedEventArgs(data, new HostName(from.Address.ToString()), from.Port.ToString()));
+				MessageReceived?.Invoke(this, new DatagramSocketMessageReceivedEventArgs(data));
 			}
 		}
 

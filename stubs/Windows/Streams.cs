@@ -129,13 +129,6 @@ namespace Windows.Storage.Streams
 			position += value.Length;
 		}
 
-		public byte ReadByte()
-		{
-			var one = new byte[1];
-			ReadBytes(one);
-			return one[0];
-		}
-
 		public IBuffer DetachBuffer()
 		{
 			var rest = ReadBuffer(UnconsumedBufferLength);
@@ -163,13 +156,7 @@ namespace Windows.Storage.Streams
 
 		public DataWriter(IOutputStream outputStream) { stream = outputStream; }
 
-		public uint UnstoredBufferLength => (uint)pending.Length;
-
 		public void WriteBytes(byte[] value) => pending.Write(value, 0, value.Length);
-
-		public void WriteByte(byte value) => pending.WriteByte(value);
-
-		public void WriteBuffer(IBuffer buffer) => WriteBuffer(buffer, 0, buffer.Length);
 
 		public void WriteBuffer(IBuffer buffer, uint start, uint count)
 		{
