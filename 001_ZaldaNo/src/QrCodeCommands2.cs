@@ -187,7 +187,7 @@ namespace ZaldaNo
                         bitImageCommandList.Add(cmd.ToArray());
                     }
 
-                    bitImageCommandList.Add(bitImageCommands.ToArray());
+                    bitImageCommandList.Add(bitImageCommands.Take(3 + bitImageCommands[1] + bitImageCommands[2] * 256).ToArray());
                 }
                 else
                 {

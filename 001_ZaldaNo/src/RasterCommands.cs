@@ -986,6 +986,8 @@ namespace ZaldaNo
             //SafeArea check
             if (position < 0) { position = 0; }
             if (position > 1024) { position = 1024; }
+            // From here on the position counts offset bytes: one for every 8 dots, rounded up.
+            position = (position + 7) / 8;
 
             // Calculate the graphics data width in bytes
             int width1 = 0;
@@ -1011,10 +1013,8 @@ namespace ZaldaNo
             {
                 int last_size = -1;
                 int data_pointer = 3;
-                // One byte is cleared for every 8 dots of position, rounded up, while the buffer
-                // reserves a full "position" bytes after the header, so any bytes left over stay
-                // zero.
-                for (long clear_count = 0; clear_count < position; clear_count += 8)
+                // One zero byte is written for each offset byte.
+                for (long clear_count = 0; clear_count < position; clear_count++)
                 {
                     data[data_pointer++] = 0x00;
                 }

@@ -169,11 +169,26 @@ namespace ZaldaNo.Tests
 			}
 			var output = builder.GetCommands().ToArray();
 
-			// Raster rows 'b' nL nH data, each as long as the first, and some dark.
-			int rowLength = 3 + output[1] + output[2] * 256;
-			Assert.Equal(0, output.Length % rowLength);
-			Assert.All(Enumerable.Range(0, output.Length / rowLength), i => Assert.Equal((byte)'b', output[i * rowLength]));
-			Assert.Contains(output.Skip(3).Take(rowLength - 3), b => b != 0);
+			// Raster rows 'b' nL nH data, each carrying the bytes its header states, or ESC * r Y skips.
+			int index = 0;
+			while (index < output.Length)
+			{
+				if (output[index] == 0x1B)
+				{
+					Assert.Equal(Hex("1B-2A-72-59"), output.Skip(index).Take(4));
+					index += 8;
+					continue;
+				}
+				Assert.Equal((byte)'b', output[index]);
+				int rowLength = 3 + output[index + 1] + output[index + 2] * 256;
+				if (qr)
+				{
+					// Compressed rows end at their last dark byte.
+					Assert.NotEqual(0, output[index + rowLength - 1]);
+				}
+				index += rowLength;
+			}
+			Assert.Equal(output.Length, index);
 		}
 
 		[Theory]
@@ -188,6 +203,17 @@ namespace ZaldaNo.Tests
 			await builder.AppendBitmapAsync(await Image(16, 4, 8, 4), false);
 
 			Assert.Equal(Hex(expected), builder.GetCommands().ToArray());
+		}
+
+		[Fact]
+		public async Task StarGraphicBitmapAtPositionCountsItsOffsetInBytes()
+		{
+			var builder = QuaveNia.CreateCommandBuilder(Emulation.StarGraphic);
+
+			await builder.AppendBitmapWithAbsolutePositionAsync(await Image(16, 1, 16, 1), false, 40);
+
+			// 40 dots are 5 offset bytes, then the 2 bytes of the row.
+			Assert.Equal(Hex("62-07-00-00-00-00-00-00-FF-FF"), builder.GetCommands().ToArray());
 		}
 
 		[Theory]
