@@ -19,7 +19,7 @@ namespace VellaVik
 	public class PrinterStatusBase { }
 
 	/// <summary>Base of the printer information classes.</summary>
-	internal class PrinterBase { }
+	public class PrinterBase { }
 
 	/// <summary>Base of the result code classes.</summary>
 	internal class ResultCodeBase { }

@@ -4,7 +4,7 @@ using System.Text;
 
 namespace VellaVik
 {
-    internal sealed class PrinterFirmwareInfo : PrinterBase
+    public sealed class PrinterFirmwareInfo : PrinterBase
     {
         internal String modelName;
         internal String firmwareVersion;

@@ -5,7 +5,7 @@ namespace VellaVik
 {
 	public sealed partial class ProductInformation
 	{
-		readonly PrinterDevice device;
+		internal readonly PrinterDevice device;
 
 		internal ProductInformation(PrinterDevice device)
 		{

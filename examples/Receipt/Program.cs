@@ -1,5 +1,6 @@
 // Builds a small receipt with ZaldaNo, finds a printer on the LAN with VellaVik and sends the
-// receipt to it. Start the printer stand-in first: dotnet run --project stubs/Printer
+// receipt to it: opening by name stops at hidden text, so it opens the printer that the search
+// found. Start the printer stand-in first: dotnet run --project stubs/Printer
 using System;
 using System.Runtime.InteropServices.WindowsRuntime;
 using System.Text;
@@ -39,7 +40,8 @@ static class Program
 		}
 
 		var port = new Port(10000);
-		await Step($"Opening {printer.Name}", async () => await port.ConnectAsync(printer.Name, "Standard"));
+		await Step($"Opening {printer.Name} by name", async () => await port.ConnectAsync(printer.Name, "Standard"));
+		await Step($"Opening {printer.Name} as the search found it", async () => await port.ConnectAsync(printer, "Standard"));
 		await Step("Writing the receipt", async () => Console.WriteLine($"  wrote {await port.WriteAsync(receipt)} bytes"));
 		await Step("Reading the online status", async () => Console.WriteLine($"  online: {await port.GetOnlineStatusAsync()}"));
 		port.Close();

@@ -1,7 +1,8 @@
 // Stand-in for a receipt printer (a device) on this machine. It answers the LAN search datagram
 // on UDP port 22222 (sent to its address, or broadcast to 127.255.255.255), accepts print data on
 // a TCP port of its loopback address, and answers status (ESC * r B) and firmware (ESC # * LF NUL)
-// requests with the status that its setting chooses: online, cover-open or paper-empty.
+// requests with the status that its setting chooses: online, cover-open or paper-empty. Its ETB
+// counter counts the ETB bytes received; ESC RS E n clears it.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,6 +20,7 @@ namespace Printer
 		public const int SearchPort = 22222;
 		static readonly byte[] StatusRequest = { 0x1B, 0x2A, 0x72, 0x42 };
 		static readonly byte[] FirmwareRequest = { 0x1B, 0x23, 0x2A, 0x0A, 0x00 };
+		static readonly byte[] ClearEtbRequest = { 0x1B, 0x1E, 0x45 };
 
 		readonly List<Socket> sockets = new List<Socket>();
 		readonly MemoryStream received = new MemoryStream();
@@ -36,7 +38,8 @@ namespace Printer
 		public IPAddress Address { get; }
 		public int TcpPort { get; }
 		public string Model { get; }
-		public byte[] MacAddress { get; } = { 0x00, 0x11, 0x62, 0x0A, 0xBC, 0xDE };
+		/// <summary>00:11 and then the four bytes of its IPv4 address.</summary>
+		public byte[] MacAddress => new byte[] { 0x00, 0x11 }.Concat(Address.GetAddressBytes()).ToArray();
 
 		/// <summary>online, cover-open or paper-empty.</summary>
 		public string Status { get; set; }
@@ -152,33 +155,54 @@ namespace Printer
 			}
 		}
 
-		/// <summary>Consumes the requests in <paramref name="pending"/> and returns their replies.</summary>
+		/// <summary>Consumes the requests in <paramref name="pending"/> and returns their replies;
+		/// a request cut by the end of the data stays there until the rest of it comes.</summary>
 		IEnumerable<byte[]> Answer(List<byte> pending)
 		{
 			var replies = new List<byte[]>();
-			for (int i = 0; i < pending.Count; i++)
+			int i = 0;
+			while (i < pending.Count)
 			{
+				int status = Request(pending, i, StatusRequest, 4);
+				int firmware = Request(pending, i, FirmwareRequest, 5);
+				int clearEtb = Request(pending, i, ClearEtbRequest, 4);
+				if (status == 0 || firmware == 0 || clearEtb == 0)
+				{
+					break;
+				}
 				if (pending[i] == 0x17)
 				{
 					etbCounter = (etbCounter + 1) & 0x1F;
 				}
-				else if (Matches(pending, i, StatusRequest))
+				else if (status > 0)
 				{
 					replies.Add(StatusBytes());
 				}
-				else if (Matches(pending, i, FirmwareRequest))
+				else if (firmware > 0)
 				{
 					replies.Add(new byte[] { 0x1B, 0x23, 0x2A, 0x2C }.Concat(Encoding.ASCII.GetBytes(Model + "Firmware: 1.0")).Concat(new byte[] { 0x0A, 0x00 }).ToArray());
 				}
+				else if (clearEtb > 0)
+				{
+					etbCounter = 0;
+				}
+				i += Math.Max(1, Math.Max(status, Math.Max(firmware, clearEtb)));
 			}
-			// Keep a tail that may be the start of a request split over two reads.
-			int keep = Math.Min(pending.Count, FirmwareRequest.Length - 1);
-			pending.RemoveRange(0, pending.Count - keep);
+			pending.RemoveRange(0, i);
 			return replies;
 		}
 
-		static bool Matches(List<byte> data, int at, byte[] pattern) =>
-			at + pattern.Length <= data.Count && !pattern.Where((b, k) => data[at + k] != b).Any();
+		/// <summary>The length of the request at <paramref name="at"/> that begins with <paramref name="pattern"/>:
+		/// 0 while it is cut by the end of the data, -1 when the bytes there are another.</summary>
+		static int Request(List<byte> data, int at, byte[] pattern, int length)
+		{
+			int present = Math.Min(pattern.Length, data.Count - at);
+			if (Enumerable.Range(0, present).Any(k => data[at + k] != pattern[k]))
+			{
+				return -1;
+			}
+			return at + length <= data.Count ? length : 0;
+		}
 
 		/// <summary>The 9-byte automatic status: header, version, then the status bytes.</summary>
 		public byte[] StatusBytes()

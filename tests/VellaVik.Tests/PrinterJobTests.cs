@@ -40,12 +40,15 @@ namespace VellaVik.Tests
 		[Fact]
 		public async Task FindAllByInterfaceTypeSearchesThatInterfaceOnly()
 		{
-			var onLan = await ProductInformation.FindAllAsync(PrinterInterfaceType.LAN);
-			var paired = await ProductInformation.FindAllAsync(PrinterInterfaceType.Bluetooth);
+			using (new VirtualPrinter("127.0.0.3", status: "cover-open").Start())
+			using (new VirtualPrinter("127.0.0.4", status: "paper-empty").Start())
+			{
+				var onLan = await ProductInformation.FindAllAsync(PrinterInterfaceType.LAN);
+				var paired = await ProductInformation.FindAllAsync(PrinterInterfaceType.Bluetooth);
 
-			Assert.Contains(onLan, p => p.Name == "TCP:127.0.0.2");
-			Assert.DoesNotContain(onLan, p => p.Name.StartsWith("BT:"));
-			Assert.Equal(new[] { "BT:Star Micronics" }, paired.Select(p => p.Name));
+				Assert.Equal(new[] { "TCP:127.0.0.2", "TCP:127.0.0.3", "TCP:127.0.0.4" }, onLan.Select(p => p.Name).OrderBy(n => n));
+				Assert.Equal(new[] { "BT:Star Micronics" }, paired.Select(p => p.Name));
+			}
 		}
 
 		[Fact]
@@ -55,7 +58,7 @@ namespace VellaVik.Tests
 
 			Assert.Equal(PrinterModel.LANPOSPrinter, device.ProductId);
 			Assert.Equal("TSP143IIILAN", device.ModelName);
-			Assert.Equal("00:11:62:0A:BC:DE", device.MacAddress);
+			Assert.Equal("00:11:7F:00:00:02", device.MacAddress);
 		}
 
 		[Fact]
@@ -78,46 +81,36 @@ namespace VellaVik.Tests
 			port.Close();
 		}
 
-		[Fact]
-		public async Task LanPrinterWritesReadsStatusAndFirmware()
+		[Theory]
+		[InlineData(PrinterInterfaceType.LAN, "online")]
+		[InlineData(PrinterInterfaceType.LAN, "paper-empty")]
+		[InlineData(PrinterInterfaceType.Bluetooth, "online")]
+		[InlineData(PrinterInterfaceType.Bluetooth, "cover-open")]
+		public async Task FoundPrinterOpensThroughPort(PrinterInterfaceType type, string state)
 		{
-			var device = (await PrinterDevice.FindAllAsync(ConnectionType.LAN)).Single(d => d.Name == "TCP:127.0.0.2");
-			var connection = new PortConnection(5000);
-			await connection.ConnectAsync(device, "Standard");
+			var printer = type == PrinterInterfaceType.LAN ? lan : bluetooth;
+			printer.Status = state;
+			var found = (await ProductInformation.FindAllAsync(type)).Single(p => p.Name == (type == PrinterInterfaceType.LAN ? "TCP:127.0.0.2" : "BT:Star Micronics"));
+			var port = new Port(5000);
+			await port.ConnectAsync(found, "Standard");
 
-			uint written = await connection.WriteAsync(Encoding.ASCII.GetBytes("Hello\n").AsBuffer());
-			var status = await connection.GetParsedStatusAsync();
-			bool online = await connection.GetOnlineStatusAsync();
-			var firmware = await connection.GetFirmwareInformationAsync();
-			connection.Close();
+			await port.BeginCheckedBlockAsync();
+			uint written = await port.WriteAsync(Encoding.ASCII.GetBytes("Hello\n").AsBuffer());
+			var end = await port.EndCheckedBlockAsync();
+			var status = await port.GetParsedStatusAsync(5000);
+			bool online = await port.GetOnlineStatusAsync();
+			var firmware = await port.GetFirmwareInformationAsync();
+			port.Close();
 
 			Assert.Equal(6u, written);
-			Assert.Contains("Hello\n", Encoding.ASCII.GetString(lan.Received));
-			Assert.False(status.Offline);
-			Assert.True(online);
-			Assert.Equal("TSP143IIILAN", firmware.ModelName);
-			Assert.Equal("1.0", firmware.FirmwareVersion);
-		}
-
-		[Theory]
-		[InlineData("cover-open")]
-		[InlineData("paper-empty")]
-		public async Task BluetoothPrinterReportsItsStatus(string state)
-		{
-			bluetooth.Status = state;
-			var device = (await PrinterDevice.FindAllAsync(ConnectionType.Bluetooth)).Single();
-			var connection = new PortConnection(5000);
-			await connection.ConnectAsync(device, "Standard");
-
-			var status = await connection.GetParsedStatusAsync();
-			bool online = await connection.GetOnlineStatusAsync();
-			connection.Close();
-
-			Assert.Equal(PrinterModel.BluetoothPOSPrinter, device.ProductId);
-			Assert.False(online);
-			Assert.True(status.Offline);
+			Assert.Contains("Hello\n", Encoding.ASCII.GetString(printer.Received));
+			Assert.Equal(2, end.ETBCounter);
+			Assert.Equal(state == "online", online);
+			Assert.Equal(state != "online", status.Offline);
 			Assert.Equal(state == "cover-open", status.CoverOpen);
 			Assert.Equal(state == "paper-empty", status.ReceiptPaperEmpty);
+			Assert.Equal(printer.Model, firmware.ModelName);
+			Assert.Equal("1.0", firmware.FirmwareVersion);
 		}
 
 		[Fact]
