@@ -163,9 +163,9 @@ namespace Printer
 			int i = 0;
 			while (i < pending.Count)
 			{
-				int status = Request(pending, i, StatusRequest, 4);
-				int firmware = Request(pending, i, FirmwareRequest, 5);
-				int clearEtb = Request(pending, i, ClearEtbRequest, 4);
+				int status = Request(pending, i, StatusRequest, StatusRequest.Length);
+				int firmware = Request(pending, i, FirmwareRequest, FirmwareRequest.Length);
+				int clearEtb = Request(pending, i, ClearEtbRequest, ClearEtbRequest.Length + 1);
 				if (status == 0 || firmware == 0 || clearEtb == 0)
 				{
 					break;
