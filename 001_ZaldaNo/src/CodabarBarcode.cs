@@ -212,7 +212,7 @@ namespace ZaldaNo
 
             for (var i = 0; i < barcodeData.Length; i++)
             {
-                string num = encMap[prefromedbytesArray[i]];
+                encMap.TryGetValue(prefromedbytesArray[i], out string num);
                 if (null == num)
                 {
                     return null;

@@ -85,7 +85,8 @@ namespace ZaldaNo
             {
                 if (data[i] == 123)
                 {
-                    byte nextCode = data[i];
+                    byte nextCode = data[++i];
+                    jj++;
                     switch (cur)
                     {
                     case CodeSetState.ShiftOnce:
@@ -382,7 +383,12 @@ namespace ZaldaNo
             {
                 if (data[j] == 123)
                 {
-                    byte nextCode = data[j];
+                    if (k + 1 >= otherData.Length)
+                    {
+                        return null;
+                    }
+                    byte nextCode = data[++j];
+                    k++;
                     switch (cur)
                     {
                     case CodeSetState.ShiftOnce:
@@ -412,19 +418,22 @@ namespace ZaldaNo
                             barcodeData.Add(96);
                             break;
                         case 52:
+                            barcodeData.Add(100);
+                            break;
+                        case 65:
                             barcodeData.Add(101);
+                            cur = CodeSetState.UpperCase;
                             break;
                         case 67:
                             barcodeData.Add(99);
-                            cur = CodeSetState.UpperCase;
+                            cur = CodeSetState.Numeric;
                             break;
                         case 83:
                             barcodeData.Add(98);
-                            cur = CodeSetState.Numeric;
+                            cur = CodeSetState.ShiftOnce;
                             break;
                         case 123:
                             barcodeData.Add(91);
-                            cur = CodeSetState.ShiftOnce;
                             break;
                         default:
                             return null;
@@ -486,10 +495,10 @@ namespace ZaldaNo
                 {
                 case CodeSetState.ShiftOnce:
                     cur = CodeSetState.Alphanumeric;
-                    break;
+                    goto default;
                 case CodeSetState.ShiftLock:
                     cur = CodeSetState.UpperCase;
-                    break;
+                    goto case CodeSetState.Alphanumeric;
                 case CodeSetState.Alphanumeric:
                     if (data[j] < 32 || data[j] > 127)
                     {

@@ -305,7 +305,10 @@ namespace ZaldaNo
             // change parameter
             for (int i = 0; i < otherData.Length; i++)
             {
-                int keyValue = standardCharCode93[barcodeDataList[i]];
+                if (!standardCharCode93.TryGetValue(barcodeDataList[i], out int keyValue))
+                {
+                    return null;
+                }
                 if (keyValue >= 100)
                 {
                     barcodeData.Add((byte)(keyValue / 100));

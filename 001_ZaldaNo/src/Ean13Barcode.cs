@@ -31,7 +31,7 @@ namespace ZaldaNo
                 return;
             }
 
-            byte[] data = new byte[((int)otherData.Length) + 1];
+            byte[] data = new byte[13];
 
             byte[] _otherData = otherData.ToArray();
             int temp = 0;
@@ -58,7 +58,7 @@ namespace ZaldaNo
             {
                 data[i] = _otherData[i];
             }
-            data[(int)otherData.Length] = (byte)temp;
+            data[12] = (byte)temp;
 
             string stringData = this.GetString(data.AsBuffer());
 
@@ -264,17 +264,20 @@ namespace ZaldaNo
 
             resultString = StringLookup.a("", 57600);
             int index = 0;
-            byte flag = firstMap[prefromedbytesArray[index++]];
+            if (!firstMap.TryGetValue(prefromedbytesArray[index++], out byte flag))
+            {
+                return null;
+            }
             for (int i = 0; i < 6; i++)
             {
                 string num = null;
                 if ((flag & 0x20) != 0)
                 {
-                    num = leftEvenEncMap[prefromedbytesArray[index++]];
+                    leftEvenEncMap.TryGetValue(prefromedbytesArray[index++], out num);
                 }
                 else
                 {
-                    num = leftOddEncMap[prefromedbytesArray[index++]];
+                    leftOddEncMap.TryGetValue(prefromedbytesArray[index++], out num);
                 }
 
                 if (null == num)
@@ -290,7 +293,7 @@ namespace ZaldaNo
 
             for (int i = 0; i < 6; i++)
             {
-                string num = rightEncMap[prefromedbytesArray[index++]];
+                rightEncMap.TryGetValue(prefromedbytesArray[index++], out string num);
 
                 if (null == num)
                 {

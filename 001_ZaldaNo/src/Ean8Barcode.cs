@@ -200,7 +200,7 @@ namespace ZaldaNo
             resultString = "\uF3A2";
             for (int i = 0; i < 4; i++)
             {
-                string num = leftOddEncMap[prefromedbytesArray[i]];
+                leftOddEncMap.TryGetValue(prefromedbytesArray[i], out string num);
                 if (null == num)
                 {
                     return null;
@@ -212,7 +212,7 @@ namespace ZaldaNo
 
             for (var i = 4; i < 8; i++)
             {
-                string num = rightOddEncMap[prefromedbytesArray[i]];
+                rightOddEncMap.TryGetValue(prefromedbytesArray[i], out string num);
                 if (null == num)
                 {
                     return null;

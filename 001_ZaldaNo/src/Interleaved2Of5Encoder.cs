@@ -151,8 +151,8 @@ namespace ZaldaNo
             int dataPosition = 0;
             for (int i = 0; i < barcodeData.Length; i += 2)
             {
-                string barValue = barPattern[barcodeDataList[dataPosition++]];
-                string spaceValue = spacePattern[barcodeDataList[dataPosition++]];
+                barPattern.TryGetValue(barcodeDataList[dataPosition++], out string barValue);
+                spacePattern.TryGetValue(barcodeDataList[dataPosition++], out string spaceValue);
                 if (barValue == null || spaceValue == null)
                 {
                     return null;

@@ -422,7 +422,7 @@ namespace ZaldaNo
                         {
                             // A pixel prints when its averaged gray is below 0x7F, setting the bit
                             // for that dot.
-                            if (GetGray((uint)printImageDataWidth, (uint)y, pixels, n1) < 0x7F)
+                            if (GetGray((uint)widthMultiple, (uint)y, pixels, n1) < 0x7F)
                             {
                                 temp |= 0x01;
                             }
@@ -447,7 +447,7 @@ namespace ZaldaNo
                         temp <<= 1;
                         if (n1 < printImageDataWidth)
                         {
-                            if (GetGray((uint)printImageDataWidth, (uint)y, pixels, n1) < 0x7F)
+                            if (GetGray((uint)widthMultiple, (uint)y, pixels, n1) < 0x7F)
                             {
                                 temp |= 0x01;
                             }

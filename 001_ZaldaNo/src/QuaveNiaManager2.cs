@@ -603,12 +603,17 @@ namespace ZaldaNo
                             receiveData = new Byte[maxDataSize];
                             int totalLength = 0;
 
+                            _stopwatch.Restart();
                             while (true)
                             {
                                 IBuffer r = await Port.ReadAsync(500);
 
                                 if (r.Length == 0)
                                 {
+                                    if (_stopwatch.ElapsedMilliseconds > timeout)
+                                    {
+                                        break;
+                                    }
                                     continue;
                                 }
 
@@ -647,7 +652,7 @@ namespace ZaldaNo
                             if ((bPacketFinished == true) &&
                                 (cashBuffer <= maxDataSize))
                             {
-                                _stopwatch.Start();
+                                _stopwatch.Restart();
                                 while (true)
                                 {
                                     if (size >= cashBuffer)
@@ -681,11 +686,11 @@ namespace ZaldaNo
                                     }
                                 }
 
-                                if (size <= cashBuffer)
+                                if (size >= cashBuffer)
                                 {
-                                    Byte[] data = new Byte[size];
+                                    Byte[] data = new Byte[cashBuffer];
 
-                                    Array.Copy(receiveData, offset, data, 0, size);
+                                    Array.Copy(receiveData, offset, data, 0, cashBuffer);
 
                                     QuaveNiaManager2_BarcodeDataReceivedEvent(data);
                                 }
@@ -1026,7 +1031,7 @@ namespace ZaldaNo
                         t.ThrowIfCancellationRequested();
                     }
 
-                    await Task.Delay(5000);
+                    await Task.Delay(5000, _tokenSourceForceStop.Token);
 
                     if (await Open())
                     {
@@ -1094,6 +1099,11 @@ namespace ZaldaNo
                         if (!v.Name.Contains(value))
                         {
                             result = true;
+                        }
+                        else
+                        {
+                            result = false;
+                            break;
                         }
                     }
                 }

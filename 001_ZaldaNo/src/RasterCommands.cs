@@ -218,7 +218,7 @@ namespace ZaldaNo
                 width1 = 128;
             else
                 width1 = (int)converter.Width / 8;
-            if (converter.Width % 8 != 0)
+            if (converter.Width <= 1024 && converter.Width % 8 != 0)
                 width1++;
 
             List<byte[]> commandList = new List<byte[]>();
@@ -436,7 +436,7 @@ namespace ZaldaNo
                 width1 = 128;
             else
                 width1 = (int)converter.Width / 8;
-            if (converter.Width % 8 != 0)
+            if (converter.Width <= 1024 && converter.Width % 8 != 0)
                 width1++;
 
             List<byte[]> commandList = new List<byte[]>();
@@ -646,7 +646,7 @@ namespace ZaldaNo
                 width1 = 128;
             else
                 width1 = (int)converter.Width / 8;
-            if (converter.Width % 8 != 0)
+            if (converter.Width <= 1024 && converter.Width % 8 != 0)
                 width1++;
 
             List<byte[]> commandList = new List<byte[]>();
@@ -995,7 +995,7 @@ namespace ZaldaNo
                 width1 = 128;
             else
                 width1 = (int)converter.Width / 8;
-            if (converter.Width % 8 != 0)
+            if (converter.Width <= 1024 && converter.Width % 8 != 0)
                 width1++;
 
             // Register command segment.
@@ -1155,7 +1155,7 @@ namespace ZaldaNo
                 width1 = 128;
             else
                 width1 = (int)converter.Width / 8;
-            if (converter.Width % 8 != 0)
+            if (converter.Width <= 1024 && converter.Width % 8 != 0)
                 width1++;
 
             List<byte[]> commandList = new List<byte[]>();
@@ -1352,8 +1352,8 @@ namespace ZaldaNo
             int width1 = (int)converter.Width;
             int height = (int)converter.Height;
 
-            // Width is capped at 1024 columns, but the pixel offset below still uses this capped
-            // width as the row length.
+            // Width is capped at 1024 columns; the pixel offset below still steps by the full
+            // image width, the row length of the pixel data.
             if (width1 > 1024) { width1 = 1024; }
 
             //SafeArea check
@@ -1395,7 +1395,7 @@ namespace ZaldaNo
                     {
                         image_data = (image_data >> 1);
 
-                        if (GetPixelBrightness((uint)width1, (uint)((loop_count - 1) + afY), converter.PixelData, pixel_pointer) < 127)
+                        if (GetPixelBrightness(converter.Width, (uint)((loop_count - 1) + afY), converter.PixelData, pixel_pointer) < 127)
                         {
                             image_data = (image_data | 0x800000);
                         }
@@ -1514,8 +1514,11 @@ namespace ZaldaNo
                 width = (int)converter.Width + (8 - (int)converter.Width % 8);
             }
 
+            if (width > 1024) width = 1024;
+
             // The copy is padded to a width that is a multiple of 8 and prefilled with 0xFF, so
-            // the extra columns on the right read as white and never print.
+            // the extra columns on the right read as white and never print; a wider image is cut
+            // at 1024 columns.
             byte[] bitmap = Enumerable.ToArray(Enumerable.Repeat((byte)0xFF, height * (width * 4)));
 
             int dest_index = 0;
@@ -1526,12 +1529,10 @@ namespace ZaldaNo
                 // Each source row is Width*4 bytes but each destination row is the padded width*4,
                 // so the two offsets advance at different rates; for Width 10 the source steps by
                 // 40 and the destination by 64.
-                System.Array.Copy((System.Array)converter.PixelData, dest_index, (System.Array)bitmap, source_index, (int)converter.Width * 4);
+                System.Array.Copy((System.Array)converter.PixelData, dest_index, (System.Array)bitmap, source_index, System.Math.Min((int)converter.Width, width) * 4);
                 dest_index += (int)converter.Width * 4;
                 source_index += width * 4;
             }
-
-            if (width > 1024) width = 1024;
 
             // The padded width is already a multiple of 8 and 1024 is too, so this rounding leaves
             // the value unchanged; width / 8 is the byte count per row used in the headers below.

@@ -67,7 +67,7 @@ namespace ZaldaNo
 
             foreach (byte d in bytes.Take<byte>(6))
             {
-                string bb = dic_l[d];
+                dic_l.TryGetValue(d, out string bb);
                 if (bb == null)
                 {
                     return null;
@@ -78,7 +78,7 @@ namespace ZaldaNo
 
             foreach (byte d in bytes.Skip<byte>(6).Take<byte>(6))
             {
-                string bb = dic_r[d];
+                dic_r.TryGetValue(d, out string bb);
                 if (bb == null)
                 {
                     return null;

@@ -100,9 +100,9 @@ namespace ZaldaNo
             {
                 string bb = null;
                 if ((checkData & 0x20) == 0x20)
-                    bb = dic_r[bytes[index]];
+                    dic_r.TryGetValue(bytes[index], out bb);
                 else
-                    bb = dic_l[bytes[index]];
+                    dic_l.TryGetValue(bytes[index], out bb);
                 if (bb == null)
                 {
                     return null;

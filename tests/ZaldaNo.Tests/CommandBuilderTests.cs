@@ -107,11 +107,13 @@ namespace ZaldaNo.Tests
 		[InlineData(BarcodeSymbology.JAN13, "490123456789")]
 		[InlineData(BarcodeSymbology.Code128, "{B12ab")]
 		[InlineData(BarcodeSymbology.NW7, "A123A")]
+		[InlineData(BarcodeSymbology.NW7, "A1 3A")]
+		[InlineData(BarcodeSymbology.ITF, "A2")]
 		public void StarGraphicStopsAtHiddenBarPatterns(BarcodeSymbology symbology, string data)
 		{
 			var builder = QuaveNia.CreateCommandBuilder(Emulation.StarGraphic);
 
-			// Their bar patterns are masked literals or hidden tables, which are not decoded.
+			// Their bar patterns are masked literals or hidden tables, which are not decoded; data outside the symbology gives no barcode either.
 			builder.AppendBarcodeData(Bytes(data).AsBuffer(), symbology, BarcodeWidth.Mode2, 40, true);
 
 			Assert.Equal(0u, builder.GetCommands().Length);
@@ -191,6 +193,37 @@ namespace ZaldaNo.Tests
 			Assert.Equal(output.Length, index);
 		}
 
+		[Fact]
+		public void StarGraphicPdf417CutAtThePaperEdgeKeepsItsColumns()
+		{
+			var full = QuaveNia.CreateCommandBuilder(Emulation.StarGraphic);
+			full.AppendPdf417Data(Bytes("Hi").AsBuffer(), 0, 3, Pdf417Level.ECC2, 2, 3);
+			var cut = QuaveNia.CreateCommandBuilder(Emulation.StarGraphic);
+			cut.AppendPdf417DataWithAbsolutePosition(Bytes("Hi").AsBuffer(), 0, 3, Pdf417Level.ECC2, 2, 3, 1000);
+
+			// At 1000 dots only 24 dots fit: each row is 125 offset bytes, then the first 3 bytes of the full row.
+			var fullRows = RasterRows(full.GetCommands().ToArray());
+			var cutRows = RasterRows(cut.GetCommands().ToArray());
+			Assert.Equal(fullRows.Length, cutRows.Length);
+			Assert.All(Enumerable.Range(0, fullRows.Length), i => Assert.Equal(fullRows[i].Skip(3).Take(3), cutRows[i].Skip(128).Take(3)));
+		}
+
+		/// <summary>The 'b' nL nH rows of a StarGraphic raster, skipping ESC * r Y feeds.</summary>
+		static byte[][] RasterRows(byte[] output)
+		{
+			var rows = new System.Collections.Generic.List<byte[]>();
+			for (int index = 0; index < output.Length; )
+			{
+				int length = output[index] == 0x1B ? 8 : 3 + output[index + 1] + output[index + 2] * 256;
+				if (output[index] == (byte)'b')
+				{
+					rows.Add(output.Skip(index).Take(length).ToArray());
+				}
+				index += length;
+			}
+			return rows.ToArray();
+		}
+
 		[Theory]
 		[InlineData(Emulation.StarPRNT, "1B-1D-61-30-1B-1D-53-01-02-00-04-00-00-FF-00-FF-00-FF-00-FF-00-1B-1D-61-30")]
 		[InlineData(Emulation.EscPos, "1B-61-30-1D-76-30-00-02-00-04-00-FF-00-FF-00-FF-00-FF-00-1B-61-30")]
@@ -254,6 +287,24 @@ namespace ZaldaNo.Tests
 			var output = builder.GetCommands().ToArray();
 			Assert.Equal(Hex("1B-61-30-1B-2A-21-10-00-F0-00-00"), output.Take(11));
 			Assert.Equal(Hex("1B-4A-18-1B-4A-18-1B-61-30"), output.Skip(output.Length - 9));
+		}
+
+		[Theory]
+		[InlineData(Emulation.EscPos, 8, "C0-00-00")]
+		[InlineData(Emulation.EscPosMobile, 20, "81-FF-FA-00-FA-00-CB-00-81-FF-FA-00-FA-00-CB-00")]
+		public async Task BitmapWiderThan1024DotsKeepsItsRows(Emulation emulation, int skip, string expected)
+		{
+			var builder = QuaveNia.CreateCommandBuilder(emulation);
+			if (emulation == Emulation.EscPos)
+			{
+				builder.BeginPageMode(new PageModePrintRegion(0, 0, 100, 100), ImageRotation.Normal);
+				builder.GetCommands();
+			}
+
+			// 1040x2 with the first 8 columns black, cut at 1024: both rows start dark (24-dot column bytes; run-length rows).
+			await builder.AppendBitmapAsync(await Image(1040, 2, 8, 2), false);
+
+			Assert.Equal(Hex(expected), builder.GetCommands().ToArray().Skip(skip).Take(Hex(expected).Length));
 		}
 
 		[Theory]
