@@ -26,6 +26,10 @@ namespace VellaVik
         internal PrinterFirmwareInfo ParseFirmwareInfo(byte[] data, byte[] headerPattern, byte[] fotterPattern)
         {
             byte[] receiveData = doPatternMatch(data, headerPattern, fotterPattern);
+            if (receiveData == null)
+            {
+                throw new StarPortException("The firmware information reply has no header or end mark.", StarResultCode2.ErrorFailed);
+            }
             return ParstedModelVersion(receiveData);
         }
 

@@ -232,16 +232,12 @@ namespace VellaVik
                         var status = new PrinterFirmwareInfo();
                         return status.ParseFirmwareInfo(lastone, DataResult, ControlChar);
                     }
-                    else
-                    {
-                        if (Environment.TickCount - start >= timeout)
-                        {
-                            throw new StarPortException("", StarResultCode2.ErrorFailed);
-                        }
-                        await Task.Delay(50);
-                    }
-
                 }
+                if (Environment.TickCount - start >= timeout)
+                {
+                    throw new StarPortException("", StarResultCode2.ErrorFailed);
+                }
+                await Task.Delay(50);
             }
 
         }    

@@ -308,9 +308,8 @@ namespace VellaVik
 	if (!IsAutoStatusData(buffer.ToArray()))
 	{
 	receivedBuffers.Add(buffer);
-	}
-
 	receivedEvent.Set();
+	}
 	}
 	}
 	}

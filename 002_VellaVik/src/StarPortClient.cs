@@ -105,6 +105,10 @@ namespace VellaVik
                             }
                         }
                     }
+                    if (unchecked((uint)(Environment.TickCount - (int)startTick)) >= timeout)
+                    {
+                        throw new StarPortException(XorTextHelper.XorText("", 58766), StarResultCode2.ErrorFailed);
+                    }
                     await Task.Delay(200);
                 }
                 catch (Exception)
@@ -409,7 +413,7 @@ namespace VellaVik
         {
             for (var i = data.Length - 1; i >= 0; i--)
             {
-                if (data[i] == 0x5f)
+                if (data[i] == 0x00)
                     return true;
             }
             return false;

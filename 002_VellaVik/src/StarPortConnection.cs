@@ -443,7 +443,7 @@ namespace VellaVik
                     break;
                 }
             }
-            if ((((received[0] == 0x1b) && (received[1] == 0x1c)) && ((received[2] == 0x26) && (received[3] == 0x30))) || ((received[3] == 0x31) || (received[3] == 50)))
+            if (((received[0] == 0x1b) && (received[1] == 0x1c)) && ((received[2] == 0x26) && ((received[3] == 0x30) || (received[3] == 0x31) || (received[3] == 50))))
             {
                 Array.Copy(received, 0, response, 0, total);
                 Array.Resize<byte>(ref response, total);

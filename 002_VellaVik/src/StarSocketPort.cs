@@ -173,8 +173,14 @@ namespace VellaVik
                 {
                     //socket.Dispose時にCOMExceptionが吐かれてここに来ることがあるが致命的ではなく
                     //対象の処理は完了しているため無視でよい
-                    this.writer.DetachStream();
-                    this.writer.Dispose();
+                    try
+                    {
+                        this.writer.DetachStream();
+                        this.writer.Dispose();
+                    }
+                    catch (Exception)
+                    {
+                    }
                     this.writer = null;
                 }
             }
@@ -623,6 +629,7 @@ namespace VellaVik
                     await ConnectSocketAsync(this.socket, this.ipAddress, XorTextHelper.XorText("", 59750), cancellationTokenSource.Token);
                     await Task.Delay(100);
                     inUseCount = 0;
+                    Task.Run(new Action(this.StartReceiveLoop)).ConfigureAwait(false);
                     break;
                 }
                 catch (TaskCanceledException taskCanceledException)
@@ -798,7 +805,7 @@ namespace VellaVik
         {
             try
             {
-                if (((buffer.ToArray()[0] & 17) == 1) && ((buffer.ToArray()[1] & 145) == 128))
+                if (buffer.Length >= 7 && ((buffer.ToArray()[0] & 17) == 1) && ((buffer.ToArray()[1] & 145) == 128))
                 {
                     if ((((buffer.ToArray()[2] & 145) == 0) && ((buffer.ToArray()[3] & 145) == 0)) && (((buffer.ToArray()[4] & 145) == 0) && ((buffer.ToArray()[5] & 145) == 0)) && ((buffer.ToArray()[6] & 145) == 0))
                     {
@@ -811,6 +818,22 @@ namespace VellaVik
             {
                 throw;
             }
+        }
+
+        /// <summary>
+        /// Loads until count bytes are unread, since a partial load may return a status split over
+        /// several segments; stops early only when the stream ends.
+        /// </summary>
+        private async Task<uint> LoadFullyAsync(uint count)
+        {
+            while (this.reader.UnconsumedBufferLength < count)
+            {
+                if (await this.reader.LoadAsync(count - this.reader.UnconsumedBufferLength) == 0)
+                {
+                    break;
+                }
+            }
+            return this.reader.UnconsumedBufferLength;
         }
 
         /// <summary>
@@ -840,7 +863,7 @@ namespace VellaVik
                         }
 
                         //データバイト以降を受信
-                        await this.reader.LoadAsync((uint)(statusLength - 7));
+                        await this.LoadFullyAsync((uint)(statusLength - 7));
                         IBuffer dataBuffer = this.reader.ReadBuffer((uint)(statusLength - 7));
                         if ((long)(ulong)dataBuffer.Length != statusLength - 7L)
                         {
@@ -852,7 +875,7 @@ namespace VellaVik
                             continue;
                         }
 
-                        await this.reader.LoadAsync(2);
+                        await this.LoadFullyAsync(2);
                         IBuffer infoBuffer = this.reader.ReadBuffer(2);
 
                         if (this.IsContinuation)
@@ -880,7 +903,7 @@ namespace VellaVik
                         }
 
                         //付加情報の長さを取得
-                        await this.reader.LoadAsync(6);
+                        await this.LoadFullyAsync(6);
                         buffer = this.reader.ReadBuffer(6);
                         int contentLength = 0;
                         if ((buffer.ToArray()[2] == 58) && (buffer.ToArray()[3] == 66))
@@ -893,15 +916,15 @@ namespace VellaVik
                             {
                                 continue;
                             }
-                            await this.reader.LoadAsync(2);
+                            await this.LoadFullyAsync(2);
                             buffer = this.reader.ReadBuffer(2);
                             contentLength = (buffer.ToArray()[0] << 8) + buffer.ToArray()[1];
                         }
 
                         //付加情報を受信
-                        await this.reader.LoadAsync((uint)contentLength);
+                        await this.LoadFullyAsync((uint)contentLength);
                         buffer = this.reader.ReadBuffer((uint)contentLength);
-                        await this.reader.LoadAsync(1);
+                        await this.LoadFullyAsync(1);
                         this.reader.ReadBuffer(1);
 
                         if (!isDivided)

@@ -29,6 +29,14 @@ namespace VellaVik.Tests
 			Assert.Equal(version, info.FirmwareVersion);
 		}
 
+		[Fact]
+		public void FirmwareReplyWithoutItsHeaderIsAPortError()
+		{
+			var error = Assert.Throws<StarPortException>(() => new PrinterFirmwareInfo().ParseFirmwareInfo(new byte[128], new byte[] { 0x1B, 0x23, 0x2A, 0x2C }, new byte[] { 0x0A, 0x00 }));
+
+			Assert.Equal(StarResultCode.ErrorFailed, error.HResult);
+		}
+
 		[Theory]
 		[InlineData("R5000", 100, 5000)]
 		[InlineData("R400000", 100, 100)]
