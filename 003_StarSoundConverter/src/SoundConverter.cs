@@ -226,6 +226,8 @@ namespace StarSoundConverter
             catch (Exception ex)
             {
                 result.Error = ex;
+                sound?.Dispose();
+                wo.Dispose();
             }
             if (result.Result)
             {
@@ -404,7 +406,15 @@ namespace StarSoundConverter
             Func<string,SoundConverterResult> func2 = loadPath =>
             {
                 TempFilePath = loadPath;
-                return LoadSound(loadPath);
+                WaveStream previousSound = LoadedSound;
+                WaveOut previousPlayer = Player;
+                SoundConverterResult loaded = LoadSound(loadPath);
+                if (loaded.Result)
+                {
+                    previousSound.Dispose();
+                    previousPlayer.Dispose();
+                }
+                return loaded;
             };
 
             // The temporary name is built from the thread id and the ticks multiplied by the
@@ -434,8 +444,8 @@ namespace StarSoundConverter
                     return;
                 }
 
-                // The reload assigns new stream and player fields, but the previous ones are not
-                // released here.
+                // The reload assigns new stream and player fields and releases the previous ones
+                // once the new file is loaded.
                 func2.BeginInvoke(dir, reloadSound =>
                 {
                     try

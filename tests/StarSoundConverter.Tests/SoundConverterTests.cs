@@ -104,11 +104,14 @@ namespace StarSoundConverter.Tests
         [Fact]
         public void ConvertReplacesTheLoadedSoundAndUnloadRemovesTheTemporaryFile()
         {
-            Run(done => converter.LoadSoundAsync(Tone("a.wav", 0.5, new WaveFormat(44100, 16, 2)), done));
+            string source = Tone("a.wav", 0.5, new WaveFormat(44100, 16, 2));
+            Run(done => converter.LoadSoundAsync(source, done));
 
             var result = Run(done => converter.ConvertSoundAsync(new WaveFormat(8000, 16, 1), done));
 
             Assert.True(result.Result, result.Error?.ToString());
+            // The source's reader is released once the converted sound replaces it.
+            using (File.Open(source, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
             Assert.Equal(8000, converter.WaveFormat.SampleRate);
             Assert.Equal(1, converter.WaveFormat.Channels);
             string temp = TemporaryFiles("#temp").Single();
