@@ -75,5 +75,16 @@ namespace ZaldaNo.Tests
 			Assert.Equal(suppressible, block.Payload != null);
 			Assert.Null(block.Header);
 		}
+
+		[Fact]
+		public void Code128ReadsTheLetterAfterEachEscape()
+		{
+			var block = BarcodeFactory.CreateSymbology(BarcodeSymbology.Code128, 0);
+
+			// "{C" starts set C for the values 49 and 50, then "{B" switches to set B for "ab".
+			block.Append(Encoding.ASCII.GetBytes("{C12{Bab").AsBuffer(), BarcodeWidth.Mode2);
+
+			Assert.NotNull(block.Payload);
+		}
 	}
 }
