@@ -824,7 +824,7 @@ namespace VellaVik
         /// Loads until count bytes are unread, since a partial load may return a status split over
         /// several segments; stops early only when the stream ends.
         /// </summary>
-        private async Task<uint> LoadFullyAsync(uint count)
+        private async Task LoadFullyAsync(uint count)
         {
             while (this.reader.UnconsumedBufferLength < count)
             {
@@ -833,7 +833,6 @@ namespace VellaVik
                     break;
                 }
             }
-            return this.reader.UnconsumedBufferLength;
         }
 
         /// <summary>
