@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using NAudio.Wave;
-using System.Windows;
-using System.Windows.Threading;
 
 namespace StarSoundConverter
 {
@@ -124,7 +122,7 @@ namespace StarSoundConverter
                 }
                 // Divides bytes by bytes per second. At 44100 Hz with BlockAlign 4 that is 176400
                 // bytes per second, so 1,764,000 bytes gives 10.0 seconds.
-                return ((double)ByteData.Length / (double)(WaveFormat.SampleRate * WaveFormat.BlockAlign));
+                return (double)ByteData.Length / (WaveFormat.SampleRate * WaveFormat.BlockAlign);
             }
         }
 
@@ -163,16 +161,16 @@ namespace StarSoundConverter
                 });
                 return;
             }
-            Func<String, SoundConverterResult> func = LoadSound;
+            Func<String, SoundConverterResult> load = LoadSound;
 
             // LoadSound runs on a thread-pool thread, so the callback also runs off the UI thread.
             // Callers must marshal to the dispatcher before touching WPF controls.
-            func.BeginInvoke(filePath, ar =>
+            load.BeginInvoke(filePath, ar =>
             {  
                 var loadResult = new SoundConverterResult();
                 try
                 {
-                    loadResult = func.EndInvoke(ar);
+                    loadResult = load.EndInvoke(ar);
                 }
                 catch (Exception ex)
                 {
@@ -308,15 +306,15 @@ namespace StarSoundConverter
                 });
                 return;
             }
-            Func<SoundConverterResult> func = UnloadSound;
+            Func<SoundConverterResult> unload = UnloadSound;
 
-            func.BeginInvoke(ar =>
+            unload.BeginInvoke(ar =>
             {
                 SoundConverterResult result = new SoundConverterResult();
                 try
                 {
                     // 処理の終了を待つ
-                    result = func.EndInvoke(ar);
+                    result = unload.EndInvoke(ar);
                 }
                 catch (Exception ex)
                 {
@@ -402,8 +400,8 @@ namespace StarSoundConverter
 
             // There are two stages. First the current sound is written to a temporary WAV in
             // outputFormat. Then that file is loaded in place of the current sound.
-            Func<WaveFormat, string, SoundConverterResult> func = CreateConvertedWaveFile;
-            Func<string,SoundConverterResult> func2 = loadPath =>
+            Func<WaveFormat, string, SoundConverterResult> convert = CreateConvertedWaveFile;
+            Func<string,SoundConverterResult> reload = loadPath =>
             {
                 TempFilePath = loadPath;
                 WaveStream previousSound = LoadedSound;
@@ -419,17 +417,17 @@ namespace StarSoundConverter
 
             // The temporary name is built from the thread id and the ticks multiplied by the
             // thread id. A "#" is appended until no file with that name exists.
-            string dir = AppDomain.CurrentDomain.BaseDirectory
-                        + "#temp" + (System.Threading.Thread.CurrentThread.ManagedThreadId).ToString() +  "#" + ((DateTime.Now.Ticks * System.Threading.Thread.CurrentThread.ManagedThreadId).ToString()) + ".wav";
-            while (File.Exists(dir)) {
-                dir = dir + "#";
+            string tempPath = AppDomain.CurrentDomain.BaseDirectory
+                        + "#temp" + System.Threading.Thread.CurrentThread.ManagedThreadId.ToString() +  "#" + (DateTime.Now.Ticks * System.Threading.Thread.CurrentThread.ManagedThreadId).ToString() + ".wav";
+            while (File.Exists(tempPath)) {
+                tempPath = tempPath + "#";
             }
             
-            func.BeginInvoke(outputFormat, dir, ar => {
+            convert.BeginInvoke(outputFormat, tempPath, ar => {
                 SoundConverterResult result = new SoundConverterResult();
                 try
                 {
-                    result = func.EndInvoke(ar);
+                    result = convert.EndInvoke(ar);
                 }
                 catch (Exception ex)
                 {
@@ -446,11 +444,11 @@ namespace StarSoundConverter
 
                 // The reload assigns new stream and player fields and releases the previous ones
                 // once the new file is loaded.
-                func2.BeginInvoke(dir, reloadSound =>
+                reload.BeginInvoke(tempPath, reloadSound =>
                 {
                     try
                     {
-                        result = func2.EndInvoke(reloadSound);
+                        result = reload.EndInvoke(reloadSound);
                     }
                     catch (Exception ex)
                     {
@@ -478,15 +476,15 @@ namespace StarSoundConverter
                 return;
             }
 
-            Func<WaveFormat, string, SoundConverterResult> func = CreateConvertedWaveFile;
+            Func<WaveFormat, string, SoundConverterResult> convert = CreateConvertedWaveFile;
 
             // This writes to outputPath only. The loaded sound stays the same unless it had to be
             // reloaded as a SoundFileReader first.
-            func.BeginInvoke(outputFormat, outputPath, ar => {
+            convert.BeginInvoke(outputFormat, outputPath, ar => {
                 SoundConverterResult result = new SoundConverterResult();
                 try
                 {
-                    result = func.EndInvoke(ar);
+                    result = convert.EndInvoke(ar);
                 }
                 catch (Exception ex)
                 {
@@ -595,8 +593,8 @@ namespace StarSoundConverter
 
             // There are two stages. The sound is converted into a temporary WAV, then the excerpt
             // is cut from that file into outputPath.
-            Func<WaveFormat, string, SoundConverterResult> func = CreateConvertedWaveFile;
-            Func<double,double,string,string,SoundConverterResult> func2 = (start, end, loadPath, outPath) =>
+            Func<WaveFormat, string, SoundConverterResult> convert = CreateConvertedWaveFile;
+            Func<double,double,string,string,SoundConverterResult> trim = (start, end, loadPath, outPath) =>
             {
                 SoundConverterResult trimResult = CreateTrimedWaveFile(start, end, loadPath, outPath);
                 try
@@ -614,18 +612,18 @@ namespace StarSoundConverter
             };
             // The temporary name also includes the output file name, so trims to different targets
             // do not share a path.
-            string dir = AppDomain.CurrentDomain.BaseDirectory
-                        + "#temp" + System.IO.Path.GetFileNameWithoutExtension(outputPath) + "#" + (System.Threading.Thread.CurrentThread.ManagedThreadId).ToString() +  "#" + ((DateTime.Now.Ticks * System.Threading.Thread.CurrentThread.ManagedThreadId).ToString()) + ".wav";
-            while (File.Exists(dir)) {
-                dir = dir + "#";
+            string tempPath = AppDomain.CurrentDomain.BaseDirectory
+                        + "#temp" + Path.GetFileNameWithoutExtension(outputPath) + "#" + System.Threading.Thread.CurrentThread.ManagedThreadId.ToString() +  "#" + (DateTime.Now.Ticks * System.Threading.Thread.CurrentThread.ManagedThreadId).ToString() + ".wav";
+            while (File.Exists(tempPath)) {
+                tempPath = tempPath + "#";
             }
 
-            func.BeginInvoke(outputFormat, dir, ar => {
+            convert.BeginInvoke(outputFormat, tempPath, ar => {
 
                 SoundConverterResult tempresult = new SoundConverterResult();
                 try
                 {
-                    tempresult = func.EndInvoke(ar);
+                    tempresult = convert.EndInvoke(ar);
                 }
                 catch (Exception ex)
                 {
@@ -640,12 +638,12 @@ namespace StarSoundConverter
                 }
 
 
-                func2.BeginInvoke(startSecond,endSecond,dir,outputPath, rb =>
+                trim.BeginInvoke(startSecond,endSecond,tempPath,outputPath, rb =>
                 {
                     SoundConverterResult result = new SoundConverterResult();
                     try
                     {
-                        result = func2.EndInvoke(rb);
+                        result = trim.EndInvoke(rb);
                     }
                     catch (Exception ex)
                     {
@@ -724,14 +722,13 @@ namespace StarSoundConverter
             {
                 //「指定した時間後の波形」を再生するため
                 int startPosition = (int)(startSecond * sound.WaveFormat.AverageBytesPerSecond);
-                // This is the byte length of the excerpt, not an end offset. At 176400 bytes per
-                // second, a start of 1.5 and an end of 3.0 give a start of 264600 and a length of
-                // 264600.
-                int endPosition = (int)(endSecond * sound.WaveFormat.AverageBytesPerSecond) - startPosition;
+                // This is the byte length of the excerpt. At 176400 bytes per second, a start of 1.5
+                // and an end of 3.0 give a start of 264600 and a length of 264600.
+                int length = (int)(endSecond * sound.WaveFormat.AverageBytesPerSecond) - startPosition;
                 // Both are cut down to whole sample frames, which the reader needs.
                 startPosition -= startPosition % sound.BlockAlign;
-                endPosition -= endPosition % sound.BlockAlign;
-                byte[] conversionStreamBuffer = new byte[endPosition];
+                length -= length % sound.BlockAlign;
+                byte[] conversionStreamBuffer = new byte[length];
                 sound.Position = startPosition;
                 // The stream may return fewer bytes near its end, so only readBytes are written.
                 int readBytes = sound.Read(conversionStreamBuffer, 0, conversionStreamBuffer.Length);
