@@ -34,9 +34,9 @@ namespace StarSoundConverter
             this.appTitleTextBlock.Text = this.AppTitleText;
             this.copyrightTextBlock.Text = this.CopyrightText;
 
-            // The ListBox named licenseTextBox is filled once here; later edits to Licenses are
+            // The ListBox is filled once here; later edits to Licenses are
             // not seen.
-            this.licenseTextBox.ItemsSource = this.Licenses;
+            this.licenseListBox.ItemsSource = this.Licenses;
         }
     }
 
@@ -49,11 +49,11 @@ namespace StarSoundConverter
             set { _title = value; }
         }
 
-        private string _uRL;
+        private string _url;
         public string URL
         {
-            get { return _uRL; }
-            set { _uRL = value; }
+            get { return _url; }
+            set { _url = value; }
         }
     }
 }

@@ -2,8 +2,6 @@ namespace StarSoundConverter
 {
     public class Constants
     {
-        public Constants() { }
-
         /// <summary>
         /// This is the upper limit on the number of files.
         /// </summary>

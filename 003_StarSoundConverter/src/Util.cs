@@ -1,10 +1,7 @@
 using System;
-using System.Runtime.CompilerServices;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
-using Microsoft.Win32;
-using System.Windows;
 
 namespace StarSoundConverter
 {
