@@ -25,26 +25,26 @@ namespace VellaVik
 
 	internal interface IStarPortSettings
 	{
-		string PortName { get; set; }
-		string PortSettings { get; set; }
-		string DeviceIdentifier { get; set; }
-		bool IsAutoConnectEnabled { get; set; }
-		BluetoothPairingMode PairingMode { get; set; }
-		bool IsCompressionEnabled { get; set; }
-		bool IsBufferEnabled { get; set; }
-		bool IsCutterEnabled { get; set; }
-		bool IsDrawerEnabled { get; set; }
-		SupportState FeatureSupport1 { get; set; }
-		SupportState FeatureSupport2 { get; set; }
-		SupportState FeatureSupport3 { get; set; }
-		SupportState FeatureSupport4 { get; set; }
-		SupportState FeatureSupport5 { get; set; }
-		SupportState FeatureSupport6 { get; set; }
-		SupportState FeatureSupport7 { get; set; }
-		SupportState FeatureSupport8 { get; set; }
-		Windows.Foundation.IAsyncOperation<bool> ApplySettingsAsync();
+		string BluetoothDeviceName { get; set; }
+		string iOSPortName { get; set; }
+		string PinCode { get; set; }
+		bool AutoConnect { get; set; }
+		BluetoothPairingMode SecurityType { get; set; }
+		bool PairingPermission { get; set; }
+		bool DiscoveryPermission { get; set; }
+		bool BluetoothDiagnosticMode { get; set; }
+		bool IsOpened { get; set; }
+		SupportState BluetoothDeviceNameCapability { get; set; }
+		SupportState iOSPortNameCapability { get; set; }
+		SupportState PinCodeCapability { get; set; }
+		SupportState AutoConnectCapability { get; set; }
+		SupportState SecurityTypeCapability { get; set; }
+		SupportState PairingPermissionCapability { get; set; }
+		SupportState DiscoveryPermissionCapability { get; set; }
+		SupportState BluetoothDiagnosticModeCapability { get; set; }
 		Windows.Foundation.IAsyncOperation<bool> ConnectAsync();
 		Windows.Foundation.IAsyncOperation<bool> DisconnectAsync();
+		Windows.Foundation.IAsyncOperation<bool> ApplySettingsAsync();
 		Windows.Foundation.IAsyncOperation<bool> LoadSettingsAsync();
 	};
 }

@@ -28,7 +28,7 @@ namespace VellaVik
         }
 
         /** <summary>接続処理を行う</summary> */
-        IAsyncOperation<bool> IStarPortSettings.ApplySettingsAsync()
+        IAsyncOperation<bool> IStarPortSettings.ConnectAsync()
         {
             return Connect(this.portName, this.portSettings).AsAsyncOperation();
         }
@@ -60,7 +60,7 @@ namespace VellaVik
         }
 
         /** <summary>切断処理を行う</summary> */
-        IAsyncOperation<bool> IStarPortSettings.ConnectAsync()
+        IAsyncOperation<bool> IStarPortSettings.DisconnectAsync()
         {
             return Close().AsAsyncOperation();
         }
@@ -81,7 +81,7 @@ namespace VellaVik
             }
         }
 
-        IAsyncOperation<bool> IStarPortSettings.DisconnectAsync()
+        IAsyncOperation<bool> IStarPortSettings.ApplySettingsAsync()
         {
             return ConfigureDevice().AsAsyncOperation();
         }
@@ -397,7 +397,7 @@ namespace VellaVik
             return true;
         }
 
-        string IStarPortSettings.PortName
+        string IStarPortSettings.BluetoothDeviceName
         {
             get
             {
@@ -409,7 +409,7 @@ namespace VellaVik
             }
         }
 
-        string IStarPortSettings.PortSettings
+        string IStarPortSettings.iOSPortName
         {
             get
             {
@@ -421,7 +421,7 @@ namespace VellaVik
             }
         }
 
-        string IStarPortSettings.DeviceIdentifier
+        string IStarPortSettings.PinCode
         {
             get
             {
@@ -433,7 +433,7 @@ namespace VellaVik
             }
         }
 
-        bool IStarPortSettings.IsAutoConnectEnabled
+        bool IStarPortSettings.AutoConnect
         {
             get
             {
@@ -445,7 +445,7 @@ namespace VellaVik
             }
         }
 
-        BluetoothPairingMode IStarPortSettings.PairingMode
+        BluetoothPairingMode IStarPortSettings.SecurityType
         {
             get
             {
@@ -469,7 +469,7 @@ namespace VellaVik
             }
         }
 
-        bool IStarPortSettings.IsCompressionEnabled
+        bool IStarPortSettings.PairingPermission
         {
             get
             {
@@ -491,31 +491,31 @@ namespace VellaVik
             }
         }
 
-        bool IStarPortSettings.IsBufferEnabled
+        bool IStarPortSettings.DiscoveryPermission
         {
             get
             {
-                return IsEnabled;
+                return DiscoveryPermission;
             }
             set
             {
-                IsEnabled = value;
+                DiscoveryPermission = value;
             }
         }
 
-        bool IStarPortSettings.IsCutterEnabled
+        bool IStarPortSettings.BluetoothDiagnosticMode
         {
             get
             {
-                return IsReady;
+                return BluetoothDiagnosticMode;
             }
             set
             {
-                IsReady = value;
+                BluetoothDiagnosticMode = value;
             }
         }
 
-        bool IStarPortSettings.IsDrawerEnabled
+        bool IStarPortSettings.IsOpened
         {
             get
             {
@@ -533,10 +533,10 @@ namespace VellaVik
         public BluetoothPairingMode SecurityMode { get; private set; }
         public bool PinEnabled { get; private set; }
         public string PinCode { get; private set; }
-        public bool IsEnabled { get; private set; }
-        public bool IsReady { get; private set; }
+        public bool DiscoveryPermission { get; private set; }
+        public bool BluetoothDiagnosticMode { get; private set; }
 
-        SupportState IStarPortSettings.FeatureSupport1
+        SupportState IStarPortSettings.BluetoothDeviceNameCapability
         {
             get
             {
@@ -547,7 +547,7 @@ namespace VellaVik
             }
         }
 
-        SupportState IStarPortSettings.FeatureSupport2
+        SupportState IStarPortSettings.iOSPortNameCapability
         {
             get
             {
@@ -558,7 +558,7 @@ namespace VellaVik
             }
         }
 
-        SupportState IStarPortSettings.FeatureSupport3
+        SupportState IStarPortSettings.PinCodeCapability
         {
             get
             {
@@ -569,7 +569,7 @@ namespace VellaVik
             }
         }
 
-        SupportState IStarPortSettings.FeatureSupport4
+        SupportState IStarPortSettings.AutoConnectCapability
         {
             get
             {
@@ -580,7 +580,7 @@ namespace VellaVik
             }
         }
 
-        SupportState IStarPortSettings.FeatureSupport5
+        SupportState IStarPortSettings.SecurityTypeCapability
         {
             get
             {
@@ -591,7 +591,7 @@ namespace VellaVik
             }
         }
 
-        SupportState IStarPortSettings.FeatureSupport6
+        SupportState IStarPortSettings.PairingPermissionCapability
         {
             get
             {
@@ -602,7 +602,7 @@ namespace VellaVik
             }
         }
 
-        SupportState IStarPortSettings.FeatureSupport7
+        SupportState IStarPortSettings.DiscoveryPermissionCapability
         {
             get
             {
@@ -613,7 +613,7 @@ namespace VellaVik
             }
         }
 
-        SupportState IStarPortSettings.FeatureSupport8
+        SupportState IStarPortSettings.BluetoothDiagnosticModeCapability
         {
             get
             {

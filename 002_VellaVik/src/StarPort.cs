@@ -2,7 +2,7 @@ using System;
 
 namespace VellaVik
 {
-    sealed  class StarPort : IStarBluetoothManager
+    sealed class StarPort : IStarBluetoothManager
     {
         IStarPortSettings settings;
 
@@ -36,7 +36,7 @@ namespace VellaVik
 
         public bool get_IsOpened()
         {
-            return this.settings.IsDrawerEnabled;
+            return this.settings.IsOpened;
         }
 
         private void put_IsOpened(bool value)
@@ -45,222 +45,222 @@ namespace VellaVik
 
         public string get_BluetoothDeviceName()
         {
-            return this.settings.PortName;
+            return this.settings.BluetoothDeviceName;
         }
 
         public void put_BluetoothDeviceName(string value)
         {
-            if ((value.Length) < 1 || (value.Length) > 16)
+            if (value.Length < 1 || value.Length > 16)
             {
-                throw new Exception((String)("Out of range error. Specify 16 characters or less.") + (value.Length).ToString());
+                throw new Exception("Out of range error. Specify 16 characters or less." + value.Length.ToString());
             }
             else
             {
-                if (System.Text.RegularExpressions.Regex.IsMatch((string)value, (string)("^[a-zA-Z0-9_]*$")))
+                if (System.Text.RegularExpressions.Regex.IsMatch(value, "^[a-zA-Z0-9_]*$"))
                 {
-                    this.settings.PortName = (string)(value);
+                    this.settings.BluetoothDeviceName = value;
                 }
                 else
                 {
-                    throw new Exception((String)("Available list of character code. a-z A-Z 0-9 _(underscore) "));
+                    throw new Exception("Available list of character code. a-z A-Z 0-9 _(underscore) ");
                 }
             }
         }
 
         public string get_iOSPortName()
         {
-            return this.settings.PortSettings;
+            return this.settings.iOSPortName;
         }
 
         public void put_iOSPortName(string value)
         {
-            if ((value.Length) < 1 || (value.Length) > 16)
+            if (value.Length < 1 || value.Length > 16)
             {
-                throw new Exception((String)("Out of range error. Specify 16 characters or less.") + (value.Length).ToString());
+                throw new Exception("Out of range error. Specify 16 characters or less." + value.Length.ToString());
             }
             else
             {
-                if (System.Text.RegularExpressions.Regex.IsMatch((string)value, (string)("^[a-zA-Z0-9_-]*$")))
+                if (System.Text.RegularExpressions.Regex.IsMatch(value, "^[a-zA-Z0-9_-]*$"))
                 {
-                    this.settings.PortSettings = (string)(value);
+                    this.settings.iOSPortName = value;
                 }
                 else
                 {
-                    throw new Exception((String)("Available list of character code. a-z A-Z 0-9 _(underscore) -(hyphen)"));
+                    throw new Exception("Available list of character code. a-z A-Z 0-9 _(underscore) -(hyphen)");
                 }
             }
         }
 
         public string get_PinCode()
         {
-            return this.settings.DeviceIdentifier;
+            return this.settings.PinCode;
         }
 
         public void put_PinCode(string value)
         {
             if (value != null)
             {
-                if ((value.Length) < 4 || (value.Length) > 16)
+                if (value.Length < 4 || value.Length > 16)
                 {
-                    throw new Exception((String)("Out of range error. Specify 16 characters or less.") + (value.Length).ToString());
+                    throw new Exception("Out of range error. Specify 16 characters or less." + value.Length.ToString());
                 }
                 else
                 {
-                    if (System.Text.RegularExpressions.Regex.IsMatch((string)value, (string)("^[0-9]*$")))
+                    if (System.Text.RegularExpressions.Regex.IsMatch(value, "^[0-9]*$"))
                     {
-                        this.settings.DeviceIdentifier = (string)(value);
+                        this.settings.PinCode = value;
                     }
                     else
                     {
-                        throw new Exception((String)("Available list of character code. 0-9"));
+                        throw new Exception("Available list of character code. 0-9");
                     }
                 }
             }
             else
             {
-                this.settings.DeviceIdentifier = null;
+                this.settings.PinCode = null;
             }
         }
 
         public bool get_AutoConnect()
         {
-            return this.settings.IsAutoConnectEnabled;
+            return this.settings.AutoConnect;
         }
 
         public void put_AutoConnect(bool value)
         {
-            this.settings.IsAutoConnectEnabled = value;
+            this.settings.AutoConnect = value;
         }
 
         public BluetoothPairingMode get_SecurityType()
         {
-            return this.settings.PairingMode;
+            return this.settings.SecurityType;
         }
 
         public void put_SecurityType(BluetoothPairingMode value)
         {
-            this.settings.PairingMode = value;
+            this.settings.SecurityType = value;
         }
 
         public bool get_PairingPermission()
         {
-            return this.settings.IsCompressionEnabled;
+            return this.settings.PairingPermission;
         }
 
         public void put_PairingPermission(bool value)
         {
-            this.settings.IsCompressionEnabled = value;
+            this.settings.PairingPermission = value;
         }
 
         public bool get_DiscoveryPermission()
         {
-            return this.settings.IsBufferEnabled;
+            return this.settings.DiscoveryPermission;
         }
 
         public void put_DiscoveryPermission(bool value)
         {
-            this.settings.IsBufferEnabled = value;
+            this.settings.DiscoveryPermission = value;
         }
 
         public bool get_BluetoothDiagnosticMode()
         {
-            return this.settings.IsCutterEnabled;
+            return this.settings.BluetoothDiagnosticMode;
         }
 
         public void put_BluetoothDiagnosticMode(bool value)
         {
-            this.settings.IsCutterEnabled = value;
+            this.settings.BluetoothDiagnosticMode = value;
         }
 
         public SupportState get_BluetoothDeviceNameCapability()
         {
-            return this.settings.FeatureSupport1;
+            return this.settings.BluetoothDeviceNameCapability;
         }
 
         void put_BluetoothDeviceNameCapability(SupportState value)
         {
-            this.settings.FeatureSupport1 = value;
+            this.settings.BluetoothDeviceNameCapability = value;
         }
 
         public SupportState get_iOSPortNameCapability()
         {
-            return this.settings.FeatureSupport2;
+            return this.settings.iOSPortNameCapability;
         }
 
         void put_iOSPortNameCapability(SupportState value)
         {
-            this.settings.FeatureSupport2 = value;
+            this.settings.iOSPortNameCapability = value;
         }
 
         public SupportState get_PinCodeCapability()
         {
-            return this.settings.FeatureSupport3;
+            return this.settings.PinCodeCapability;
         }
 
         void put_PinCodeCapability(SupportState value)
         {
-            this.settings.FeatureSupport3 = value;
+            this.settings.PinCodeCapability = value;
         }
 
         public SupportState get_AutoConnectCapability()
         {
-            return this.settings.FeatureSupport4;
+            return this.settings.AutoConnectCapability;
         }
 
         void put_AutoConnectCapability(SupportState value)
         {
-            this.settings.FeatureSupport4 = value;
+            this.settings.AutoConnectCapability = value;
         }
 
         public SupportState get_SecurityTypeCapability()
         {
-            return this.settings.FeatureSupport5;
+            return this.settings.SecurityTypeCapability;
         }
 
         void put_SecurityTypeCapability(SupportState value)
         {
-            this.settings.FeatureSupport5 = value;
+            this.settings.SecurityTypeCapability = value;
         }
 
         public SupportState get_PairingPermissionCapability()
         {
-            return this.settings.FeatureSupport6;
+            return this.settings.PairingPermissionCapability;
         }
 
         void put_PairingPermissionCapability(SupportState value)
         {
-            this.settings.FeatureSupport6 = value;
+            this.settings.PairingPermissionCapability = value;
         }
 
         public SupportState get_DiscoveryPermissionCapability()
         {
-            return this.settings.FeatureSupport7;
+            return this.settings.DiscoveryPermissionCapability;
         }
 
         void put_DiscoveryPermissionCapability(SupportState value)
         {
-            this.settings.FeatureSupport7 = value;
+            this.settings.DiscoveryPermissionCapability = value;
         }
 
         public SupportState get_BluetoothDiagnosticModeCapability()
         {
-            return this.settings.FeatureSupport8;
+            return this.settings.BluetoothDiagnosticModeCapability;
         }
 
         void put_BluetoothDiagnosticModeCapability(SupportState value)
         {
-            this.settings.FeatureSupport8 = value;
+            this.settings.BluetoothDiagnosticModeCapability = value;
         }
 
         public StarPort(string portName, string portSettings, int timeout, DeviceCategory deviceType)
         {
-            if (!(portName.ToUpper().StartsWith((string)("BT:"))))
+            if (!portName.ToUpper().StartsWith("BT:"))
             {
-                throw new Exception((String)("Port Name is incorrect. Do not add \"BT:\""));
+                throw new Exception("Port Name is incorrect. Do not add \"BT:\"");
             }
-            switch ((int)(deviceType))
+            switch (deviceType)
             {
-                case (1):
+                case DeviceCategory.StarDeviceTypePortablePrinter:
                     {
                         this.settings = new StarPortConnection(portName, portSettings, timeout, deviceType);
 
@@ -302,7 +302,7 @@ namespace VellaVik
 
         public Windows.Foundation.IAsyncOperation<bool> ConnectAsync()
         {
-            return this.settings.ApplySettingsAsync();
+            return this.settings.ConnectAsync();
         }
         public Windows.Foundation.IAsyncOperation<bool> LoadSettingAsync()
         {
@@ -311,12 +311,12 @@ namespace VellaVik
 
         public Windows.Foundation.IAsyncOperation<bool> ApplyAsync()
         {
-            return this.settings.DisconnectAsync();
+            return this.settings.ApplySettingsAsync();
         }
 
         public Windows.Foundation.IAsyncOperation<bool> DisconnectAsync()
         {
-            return this.settings.ConnectAsync();
+            return this.settings.DisconnectAsync();
         }
     }
 }

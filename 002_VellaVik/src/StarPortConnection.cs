@@ -22,14 +22,14 @@ namespace VellaVik
         private string pinCode;
         private bool autoConnect;
         private BluetoothPairingMode securityTypeValue;
-        private bool errorText;
+        private bool pairingPermission;
         private bool discoveryPermission;
         private bool bluetoothDiagnosticMode;
-        private SupportState usbSupport;
-        private SupportState bluetoothSupport;
-        private SupportState wifiSupport;
+        private SupportState pinCodeSupport;
+        private SupportState deviceNameSupport;
+        private SupportState iapNameSupport;
         private SupportState bleSupport;
-        private SupportState lanSupport;
+        private SupportState autoConnectSupport;
         private SupportState securityCapability;
         private SupportState discoveryCapability;
         private SupportState bluetoothDiagnosticCapability;
@@ -48,7 +48,7 @@ namespace VellaVik
         {
         }
 
-        IAsyncOperation<bool> IStarPortSettings.ApplySettingsAsync()
+        IAsyncOperation<bool> IStarPortSettings.ConnectAsync()
         {
             return this.ConnectCoreAsync(this.portName, this.portSettings).AsAsyncOperation<bool>();
         }
@@ -78,7 +78,7 @@ namespace VellaVik
             }
         }
 
-        IAsyncOperation<bool> IStarPortSettings.ConnectAsync()
+        IAsyncOperation<bool> IStarPortSettings.DisconnectAsync()
         {
             return this.DisconnectCoreAsync().AsAsyncOperation<bool>();
         }
@@ -104,7 +104,7 @@ namespace VellaVik
             return result;
         }
 
-        IAsyncOperation<bool> IStarPortSettings.DisconnectAsync()
+        IAsyncOperation<bool> IStarPortSettings.ApplySettingsAsync()
         {
             return this.ApplyCoreAsync().AsAsyncOperation<bool>();
         }
@@ -119,11 +119,11 @@ namespace VellaVik
             {
                 await this.LoadCoreAsync(true);
             }
-            if (this.BluetoothSupport == SupportState.SUPPORT && this.DeviceName != null)
+            if (this.DeviceNameSupport == SupportState.SUPPORT && this.DeviceName != null)
             {
                 await this.SetDeviceNameAsync(this.DeviceName);
             }
-            if (this.WifiSupport == SupportState.SUPPORT && this.IapName != null)
+            if (this.IapNameSupport == SupportState.SUPPORT && this.IapName != null)
             {
                 await this.SetIapNameAsync(this.IapName);
             }
@@ -131,7 +131,7 @@ namespace VellaVik
             {
                 await this.SetBleNameAsync(this.DeviceName);
             }
-            if (this.LanSupport == SupportState.SUPPORT)
+            if (this.AutoConnectSupport == SupportState.SUPPORT)
             {
                 await this.SetAutoConnectAsync(this.AutoConnect);
             }
@@ -139,7 +139,7 @@ namespace VellaVik
             {
                 await this.SetSecurityTypeAsync(this.SecurityTypeValue);
             }
-            if (this.UsbSupport == SupportState.SUPPORT && this.PinCode != null)
+            if (this.PinCodeSupport == SupportState.SUPPORT && this.PinCode != null)
             {
                 await this.SetPinCodeAsync(this.PinCode);
             }
@@ -167,11 +167,11 @@ namespace VellaVik
             }
             if (onlyCheckCapability)
             {
-                await this.ReadUsbSupportAsync();
+                await this.ReadPinCodeSupportAsync();
                 this.DeviceName = await this.ReadDeviceNameAsync();
                 this.IapName = await this.ReadIapNameAsync();
                 this.SerialNumber = await this.ReadSerialNumberAsync();
-                this.AutoConnect = await this.ReadLanSettingAsync();
+                this.AutoConnect = await this.ReadAutoConnectAsync();
                 this.SecurityTypeValue = await this.ReadSecurityTypeAsync();
                 this.probeSucceeded = await this.ProbeDeviceAsync();
                 this.DiscoveryPermission = await this.ReadDiscoveryPermissionAsync();
@@ -179,11 +179,11 @@ namespace VellaVik
             }
             else
             {
-                await this.ReadUsbSupportAsync();
+                await this.ReadPinCodeSupportAsync();
                 this.DeviceName = await this.ReadDeviceNameAsync();
                 this.IapName = await this.ReadIapNameAsync();
                 this.SerialNumber = await this.ReadSerialNumberAsync();
-                this.AutoConnect = await this.ReadLanSettingAsync();
+                this.AutoConnect = await this.ReadAutoConnectAsync();
                 this.SecurityTypeValue = await this.ReadSecurityTypeAsync();
                 this.probeSucceeded = await this.ProbeDeviceAsync();
                 this.DiscoveryPermission = await this.ReadDiscoveryPermissionAsync();
@@ -234,7 +234,7 @@ namespace VellaVik
             }
         }
 
-        private async Task<bool> ReadUsbSupportAsync()
+        private async Task<bool> ReadPinCodeSupportAsync()
         {
             try
             {
@@ -243,11 +243,11 @@ namespace VellaVik
                 byte[] response = await this.ReadUntilFooterAsync(command, 0, this.timeout);
                 if (response[command.Length] == 0)
                 {
-                    this.UsbSupport = SupportState.NOSUPPORT;
+                    this.PinCodeSupport = SupportState.NOSUPPORT;
                 }
                 else
                 {
-                    this.UsbSupport = SupportState.SUPPORT;
+                    this.PinCodeSupport = SupportState.SUPPORT;
                 }
                 return true;
             }
@@ -265,11 +265,11 @@ namespace VellaVik
             byte[] response = await this.ReadUntilFooterAsync(command, 0, this.timeout);
             if (response[command.Length] == 0)
             {
-                this.BluetoothSupport = SupportState.NOSUPPORT;
+                this.DeviceNameSupport = SupportState.NOSUPPORT;
             }
             else
             {
-                this.BluetoothSupport = SupportState.SUPPORT;
+                this.DeviceNameSupport = SupportState.SUPPORT;
                 name = Encoding.UTF8.GetString(response, command.Length, (response.Length - command.Length) - 1);
             }
             return name;
@@ -283,11 +283,11 @@ namespace VellaVik
             byte[] response = await this.ReadUntilFooterAsync(command, 0, this.timeout);
             if (response[command.Length] == 0)
             {
-                this.WifiSupport = SupportState.NOSUPPORT;
+                this.IapNameSupport = SupportState.NOSUPPORT;
             }
             else
             {
-                this.WifiSupport = SupportState.SUPPORT;
+                this.IapNameSupport = SupportState.SUPPORT;
                 name = Encoding.UTF8.GetString(response, command.Length, (response.Length - command.Length) - 1);
             }
             return name;
@@ -311,7 +311,7 @@ namespace VellaVik
             return serial;
         }
 
-        private async Task<bool> ReadLanSettingAsync()
+        private async Task<bool> ReadAutoConnectAsync()
         {
             bool enabled = false;
             byte[] command = new byte[] { 0x1b, 0x1c, 0x26, 0x52, 0x35 };
@@ -319,11 +319,11 @@ namespace VellaVik
             byte[] response = await this.ReadUntilFooterAsync(command, 0, this.timeout);
             if (response[command.Length] == 0)
             {
-                this.LanSupport = SupportState.NOSUPPORT;
+                this.AutoConnectSupport = SupportState.NOSUPPORT;
             }
             else
             {
-                this.LanSupport = SupportState.SUPPORT;
+                this.AutoConnectSupport = SupportState.SUPPORT;
                 if (response[command.Length] == 0x30)
                 {
                     enabled = true;
@@ -635,7 +635,7 @@ namespace VellaVik
             return detected;
         }
 
-        string IStarPortSettings.PortName
+        string IStarPortSettings.BluetoothDeviceName
         {
             get
             {
@@ -647,7 +647,7 @@ namespace VellaVik
             }
         }
 
-        string IStarPortSettings.PortSettings
+        string IStarPortSettings.iOSPortName
         {
             get
             {
@@ -659,7 +659,7 @@ namespace VellaVik
             }
         }
 
-        string IStarPortSettings.DeviceIdentifier
+        string IStarPortSettings.PinCode
         {
             get
             {
@@ -671,7 +671,7 @@ namespace VellaVik
             }
         }
 
-        bool IStarPortSettings.IsAutoConnectEnabled
+        bool IStarPortSettings.AutoConnect
         {
             get
             {
@@ -683,7 +683,7 @@ namespace VellaVik
             }
         }
 
-        BluetoothPairingMode IStarPortSettings.PairingMode
+        BluetoothPairingMode IStarPortSettings.SecurityType
         {
             get
             {
@@ -695,19 +695,19 @@ namespace VellaVik
             }
         }
 
-        bool IStarPortSettings.IsCompressionEnabled
+        bool IStarPortSettings.PairingPermission
         {
             get
             {
-                return this.ErrorText;
+                return this.PairingPermission;
             }
             set
             {
-                this.ErrorText = value;
+                this.PairingPermission = value;
             }
         }
 
-        bool IStarPortSettings.IsBufferEnabled
+        bool IStarPortSettings.DiscoveryPermission
         {
             get
             {
@@ -719,7 +719,7 @@ namespace VellaVik
             }
         }
 
-        bool IStarPortSettings.IsCutterEnabled
+        bool IStarPortSettings.BluetoothDiagnosticMode
         {
             get
             {
@@ -731,7 +731,7 @@ namespace VellaVik
             }
         }
 
-        bool IStarPortSettings.IsDrawerEnabled
+        bool IStarPortSettings.IsOpened
         {
             get
             {
@@ -827,15 +827,15 @@ namespace VellaVik
             }
         }
 
-        public bool ErrorText
+        public bool PairingPermission
         {
             get
             {
-                return this.errorText;
+                return this.pairingPermission;
             }
             private set
             {
-                this.errorText = value;
+                this.pairingPermission = value;
             }
         }
 
@@ -863,39 +863,39 @@ namespace VellaVik
             }
         }
 
-        public SupportState UsbSupport
+        public SupportState PinCodeSupport
         {
             get
             {
-                return this.usbSupport;
+                return this.pinCodeSupport;
             }
             private set
             {
-                this.usbSupport = value;
+                this.pinCodeSupport = value;
             }
         }
 
-        public SupportState BluetoothSupport
+        public SupportState DeviceNameSupport
         {
             get
             {
-                return this.bluetoothSupport;
+                return this.deviceNameSupport;
             }
             private set
             {
-                this.bluetoothSupport = value;
+                this.deviceNameSupport = value;
             }
         }
 
-        public SupportState WifiSupport
+        public SupportState IapNameSupport
         {
             get
             {
-                return this.wifiSupport;
+                return this.iapNameSupport;
             }
             private set
             {
-                this.wifiSupport = value;
+                this.iapNameSupport = value;
             }
         }
 
@@ -911,15 +911,15 @@ namespace VellaVik
             }
         }
 
-        public SupportState LanSupport
+        public SupportState AutoConnectSupport
         {
             get
             {
-                return this.lanSupport;
+                return this.autoConnectSupport;
             }
             private set
             {
-                this.lanSupport = value;
+                this.autoConnectSupport = value;
             }
         }
 
@@ -971,55 +971,55 @@ namespace VellaVik
             }
         }
 
-        public SupportState FeatureSupport1
+        public SupportState BluetoothDeviceNameCapability
         {
             get
             {
-                return this.BluetoothSupport;
+                return this.DeviceNameSupport;
             }
             set
             {
-                this.BluetoothSupport = value;
+                this.DeviceNameSupport = value;
             }
         }
 
-        public SupportState FeatureSupport2
+        public SupportState iOSPortNameCapability
         {
             get
             {
-                return this.WifiSupport;
+                return this.IapNameSupport;
             }
             set
             {
-                this.WifiSupport = value;
+                this.IapNameSupport = value;
             }
         }
 
-        public SupportState FeatureSupport3
+        public SupportState PinCodeCapability
         {
             get
             {
-                return this.UsbSupport;
+                return this.PinCodeSupport;
             }
             set
             {
-                this.UsbSupport = value;
+                this.PinCodeSupport = value;
             }
         }
 
-        public SupportState FeatureSupport4
+        public SupportState AutoConnectCapability
         {
             get
             {
-                return this.LanSupport;
+                return this.AutoConnectSupport;
             }
             set
             {
-                this.LanSupport = value;
+                this.AutoConnectSupport = value;
             }
         }
 
-        public SupportState FeatureSupport5
+        public SupportState SecurityTypeCapability
         {
             get
             {
@@ -1031,7 +1031,7 @@ namespace VellaVik
             }
         }
 
-        public SupportState FeatureSupport6
+        public SupportState PairingPermissionCapability
         {
             get
             {
@@ -1043,7 +1043,7 @@ namespace VellaVik
             }
         }
 
-        public SupportState FeatureSupport7
+        public SupportState DiscoveryPermissionCapability
         {
             get
             {
@@ -1055,7 +1055,7 @@ namespace VellaVik
             }
         }
 
-        public SupportState FeatureSupport8
+        public SupportState BluetoothDiagnosticModeCapability
         {
             get
             {
