@@ -21,15 +21,15 @@ namespace VellaVik
         public int HoldPrintTimeout
         {
             get { return this._HoldPrintTimeout; }
-            set { this._HoldPrintTimeout = value; if (Product != null) Product.HoldPrintTimeout = value; }
+            set { this._HoldPrintTimeout = value; if (StatusQuery != null) StatusQuery.HoldPrintTimeout = value; }
         }
 
-        IPrinterStatusQuery _Product;
+        IPrinterStatusQuery _StatusQuery;
 
-        private IPrinterStatusQuery Product
+        private IPrinterStatusQuery StatusQuery
         {
-            get { return this._Product; }
-            set { this._Product = value; this._Product.HoldPrintTimeout = this.HoldPrintTimeout; }
+            get { return this._StatusQuery; }
+            set { this._StatusQuery = value; this._StatusQuery.HoldPrintTimeout = this.HoldPrintTimeout; }
         }
 
         int timeout;
@@ -76,9 +76,9 @@ namespace VellaVik
         [DefaultOverload]
         public Windows.Foundation.IAsyncAction ConnectAsync(string id, string portSettings)
         {
-            return Task(id).AsAsyncAction();
+            return ConnectByName(id).AsAsyncAction();
 
-            async Task Task(string id)
+            async Task ConnectByName(string id)
             {
                 if (id.ToUpper().StartsWith(XorTextHelper.XorText("ëĤǤ", 58356)))
                 {
@@ -104,12 +104,12 @@ namespace VellaVik
                     if (portSettings.ToUpper().Contains(XorTextHelper.XorText("ãƳø", 63046)))
                     {
                         this.communication = new SocketPort();
-                        this.Product = new StarPortClient(this.communication, id);
+                        this.StatusQuery = new StarPortClient(this.communication, id);
                     }
                     else
                     {
                         this.communication = new StarSocketPort();
-                        this.Product = new UsbPrinter(this.communication, id);
+                        this.StatusQuery = new PrinterConnection2(this.communication, id);
                     }
                 }
                 else
@@ -129,21 +129,21 @@ namespace VellaVik
         /// <param name="portSettings">Port settings.</param>
         public Windows.Foundation.IAsyncAction ConnectAsync(PrinterDevice info, string portSettings)
         {
-            return Task().AsAsyncAction();
+            return ConnectToDevice().AsAsyncAction();
 
-            async Task Task()
+            async Task ConnectToDevice()
             {
                 if (info.ProductId == PrinterModel.BluetoothPOSPrinter)
                 {
                     if (portSettings.ToUpper().Contains(XorTextHelper.XorText("ãƳğ", 63097)))
                     {
                         this.communication = new RfcommPort();
-                        this.Product = new PrinterStatusPort(this.communication, portSettings);
+                        this.StatusQuery = new PrinterStatusPort(this.communication, portSettings);
                     }
                     else
                     {
                         this.communication = new RfcommPort();
-                        this.Product = new PrinterConnection2(this.communication, portSettings);
+                        this.StatusQuery = new PrinterConnection2(this.communication, portSettings);
                     }
                 }
                 else if (info.ProductId == PrinterModel.BluetoothMobilePrinter)
@@ -151,12 +151,12 @@ namespace VellaVik
                     if (portSettings.ToUpper().Contains(XorTextHelper.XorText("ãƳġ", 63133)) || portSettings.ToUpper().Contains(XorTextHelper.XorText("ãƳğ", 63097)))
                     {
                         this.communication = new RfcommPort();
-                        this.Product = new PrinterSession(this.communication);
+                        this.StatusQuery = new PrinterSession(this.communication);
                     }
                     else
                     {
                         this.communication = new RfcommPort();
-                        this.Product = new PrinterConnection2(this.communication, portSettings);
+                        this.StatusQuery = new PrinterConnection2(this.communication, portSettings);
                     }
                 }
                 else if (info.ProductId == PrinterModel.LANPOSPrinter)
@@ -164,12 +164,12 @@ namespace VellaVik
                     if (portSettings.ToUpper().Contains(XorTextHelper.XorText("ãƳğ", 63097)))
                     {
                         this.communication = new SocketPort();
-                        this.Product = new StarPortClient(this.communication, info.Name);
+                        this.StatusQuery = new StarPortClient(this.communication, info.Name);
                     }
                     else
                     {
                         this.communication = new StarSocketPort();
-                        this.Product = new UsbPrinter(this.communication, info.Name);
+                        this.StatusQuery = new PrinterConnection2(this.communication, info.Name);
                     }
                 }
                 else
@@ -233,7 +233,7 @@ namespace VellaVik
         /// </summary>
         public Windows.Foundation.IAsyncOperation<PrinterStatus> GetParsedStatusAsync()
         {
-            return this.Product.GetPrinterStatusAsync(this.timeout).AsAsyncOperation<PrinterStatus>();
+            return this.StatusQuery.GetPrinterStatusAsync(this.timeout).AsAsyncOperation<PrinterStatus>();
         }
 
         /// <summary>
@@ -246,7 +246,7 @@ namespace VellaVik
             {
                 throw new ArgumentOutOfRangeException();
             }
-            return this.Product.GetPrinterStatusAsync(timeout).AsAsyncOperation<PrinterStatus>();
+            return this.StatusQuery.GetPrinterStatusAsync(timeout).AsAsyncOperation<PrinterStatus>();
         }
 
         /// <summary>
@@ -255,7 +255,7 @@ namespace VellaVik
         /// </summary>
         public Windows.Foundation.IAsyncOperation<PrinterStatus> BeginCheckedBlockAsync()
         {
-            return this.Product.GetPrinterStatusDetailAsync(this.timeout).AsAsyncOperation<PrinterStatus>();
+            return this.StatusQuery.GetPrinterStatusDetailAsync(this.timeout).AsAsyncOperation<PrinterStatus>();
         }
 
         /// <summary>
@@ -268,7 +268,7 @@ namespace VellaVik
             {
                 throw new ArgumentOutOfRangeException();
             }
-            return this.Product.GetPrinterStatusDetailAsync(timeout).AsAsyncOperation<PrinterStatus>();
+            return this.StatusQuery.GetPrinterStatusDetailAsync(timeout).AsAsyncOperation<PrinterStatus>();
         }
 
         /// <summary>
@@ -277,7 +277,7 @@ namespace VellaVik
         /// </summary>
         public Windows.Foundation.IAsyncOperation<PrinterStatus> EndCheckedBlockAsync()
         {
-            return this.Product.EndCheckedBlockAsync(this.timeout).AsAsyncOperation<PrinterStatus>();
+            return this.StatusQuery.EndCheckedBlockAsync(this.timeout).AsAsyncOperation<PrinterStatus>();
         }
 
         /// <summary>
@@ -290,7 +290,7 @@ namespace VellaVik
             {
                 throw new ArgumentOutOfRangeException();
             }
-            return this.Product.EndCheckedBlockAsync(timeout).AsAsyncOperation<PrinterStatus>();
+            return this.StatusQuery.EndCheckedBlockAsync(timeout).AsAsyncOperation<PrinterStatus>();
         }
 
         /// <summary>
@@ -299,7 +299,7 @@ namespace VellaVik
         /// </summary>
         public Windows.Foundation.IAsyncOperation<PrinterFirmwareInfo> GetFirmwareInformationAsync()
         {
-            return this.Product.GetDeviceInfoAsync(this.timeout).AsAsyncOperation<PrinterFirmwareInfo>();
+            return this.StatusQuery.GetDeviceInfoAsync(this.timeout).AsAsyncOperation<PrinterFirmwareInfo>();
         }
 
         /// <summary>
@@ -312,7 +312,7 @@ namespace VellaVik
             {
                 throw new ArgumentOutOfRangeException();
             }
-            return this.Product.GetDeviceInfoAsync(timeout).AsAsyncOperation<PrinterFirmwareInfo>();
+            return this.StatusQuery.GetDeviceInfoAsync(timeout).AsAsyncOperation<PrinterFirmwareInfo>();
         }
 
         /// <summary>
@@ -321,7 +321,7 @@ namespace VellaVik
         /// </summary>
         public Windows.Foundation.IAsyncOperation<bool> GetOnlineStatusAsync()
         {
-            return this.Product.GetOnlineStatusAsync(this.timeout).AsAsyncOperation<bool>();
+            return this.StatusQuery.GetOnlineStatusAsync(this.timeout).AsAsyncOperation<bool>();
         }
 
         /// <summary>
@@ -334,7 +334,7 @@ namespace VellaVik
             {
                 throw new ArgumentOutOfRangeException();
             }
-            return this.Product.GetOnlineStatusAsync(timeout).AsAsyncOperation<bool>();
+            return this.StatusQuery.GetOnlineStatusAsync(timeout).AsAsyncOperation<bool>();
         }
 
         /// <summary>

@@ -30,7 +30,7 @@ namespace VellaVik
         public StarPortClient(IPortAsync communication, string portName)
         {
             port = communication;
-            this.portName = portName.Remove(0, 4); // "TCP:" ‚ð‚Í‚¸‚·
+            this.portName = portName.Remove(0, 4); // drops "TCP:"
         }
 
         async Task<PrinterStatus> IPrinterStatusQuery.GetPrinterStatusDetailAsync(int timeout)
