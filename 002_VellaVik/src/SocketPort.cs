@@ -367,9 +367,9 @@ namespace VellaVik
 	while (bufferRemaining > 0)
 	{
 	dataWriter.WriteBuffer(buffer, bufferOffset, bufferRemaining);
-	uint num = await dataWriter.StoreAsync().AsTask(cts.Token);
-	bufferOffset += num;
-	bufferRemaining -= num;
+	uint written = await dataWriter.StoreAsync().AsTask(cts.Token);
+	bufferOffset += written;
+	bufferRemaining -= written;
 	}
 
 	return buffer.Length - bufferRemaining;

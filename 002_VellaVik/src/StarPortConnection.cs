@@ -397,25 +397,25 @@ namespace VellaVik
 
         private async Task<bool> ProbeDeviceAsync()
         {
-            await Task.Run<SupportState>(new Func<SupportState>(this.DetectDeviceType));
+            await Task.Run(this.DetectDeviceType);
             return true;
         }
 
         private byte[] Concat(List<byte[]> list)
         {
-            int num;
+            int offset;
             byte[] destinationArray;
-            int num2 = 0;
+            int totalLength = 0;
             foreach (byte[] bufferArray in list)
             {
-                num2 += bufferArray.Length;
+                totalLength += bufferArray.Length;
             }
-            num = 0;
-            destinationArray = new byte[num2];
+            offset = 0;
+            destinationArray = new byte[totalLength];
             foreach (byte[] bufferArray in list)
             {
-                Array.Copy(bufferArray, 0, destinationArray, num, bufferArray.Length);
-                num += bufferArray.Length;
+                Array.Copy(bufferArray, 0, destinationArray, offset, bufferArray.Length);
+                offset += bufferArray.Length;
             }
             return destinationArray;
         }

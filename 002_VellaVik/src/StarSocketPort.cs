@@ -730,13 +730,13 @@ namespace VellaVik
 
                 cancellationTokenSource.CancelAfter(timeout);
 
-                uint array = 0;
+                uint offset = 0;
                 uint length = buffer.Length;
                 while (length > 0)
                 {
-                    this.writer.WriteBuffer(buffer, array, length);
+                    this.writer.WriteBuffer(buffer, offset, length);
                     uint written = await this.writer.StoreAsync().AsTask(cancellationTokenSource.Token);
-                    array += written;
+                    offset += written;
                     length -= written;
                 }
                 return buffer.Length - length;
