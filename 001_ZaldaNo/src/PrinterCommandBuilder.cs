@@ -49,7 +49,7 @@ namespace ZaldaNo
         /// Reading this property has the same effect as GetCommands: it drains the builder. Reading
         /// it twice yields an empty second buffer.
         /// </summary>
-        public override IBuffer Buffer => GetCommands();
+        public override IBuffer CommandBuffer => GetCommands();
 
         public override void WriteInitializePrinter(List<byte> commandsList)
         {

@@ -21,7 +21,7 @@ namespace ZaldaNo
         protected virtual int MaxVolume => 15;
 
         /// <summary>The volume of SoundSetting.VolumeOff: silent.</summary>
-        protected virtual int SlowVolume => 0;
+        protected virtual int OffVolume => 0;
 
         /// <summary>The volume of SoundSetting.VolumeMin: the quietest that can be heard.</summary>
         protected virtual int LowVolume => 1;

@@ -203,7 +203,7 @@ namespace ZaldaNo
         protected int ResolveVolume(int volume)
         {
             if (volume == SoundSetting2.VolumeOff)
-                return this.SlowVolume;
+                return this.OffVolume;
             else if (volume == SoundSetting2.VolumeMin)
                 return this.LowVolume;
             else if (volume == SoundSetting2.VolumeMax)

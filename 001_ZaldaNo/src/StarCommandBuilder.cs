@@ -45,7 +45,7 @@ namespace ZaldaNo
         /// Reading this property has the same effect as GetCommands: it drains the builder.
         /// Inspecting it in a debugger or logging it will consume the pending commands.
         /// </summary>
-        public override IBuffer Commands2
+        public override IBuffer CommandBuffer
         {
             get
             {
@@ -67,14 +67,14 @@ namespace ZaldaNo
             WriteInitializePrinter(Commands);
         }
 
-        public override void WriteEndDocument(List<byte> commandsList)
+        public override void FinishDocument(List<byte> commandsList)
         {
             RasterCommands2.NoOperationFirst();
         }
 
         public override void EndDocument()
         {
-            WriteEndDocument(Commands);
+            FinishDocument(Commands);
         }
 
         public override void WriteHorizontalTabPosition(List<byte> commandsList, int[] positions)

@@ -46,7 +46,7 @@ namespace ZaldaNo
         /// GetCommands, so reading it twice (for example from a debugger watch or a logging line)
         /// leaves the second read empty.
         /// </summary>
-        public override IBuffer Commands3
+        public override IBuffer CommandBuffer
         {
             get
             {
@@ -68,7 +68,7 @@ namespace ZaldaNo
             WriteInitializePrinter(Commands);
         }
 
-        public override void WriteEndDocument(List<byte> commandsList)
+        public override void FinishDocument(List<byte> commandsList)
         {
             RasterCommands2.EndRasterMode(commandsList);
         }
@@ -79,7 +79,7 @@ namespace ZaldaNo
         /// </summary>
         public override void EndDocument()
         {
-            WriteEndDocument(Commands);
+            FinishDocument(Commands);
         }
 
         public override void WriteHorizontalTabPosition(List<byte> commandsList, int[] positions)

@@ -67,7 +67,7 @@ namespace ZaldaNo
             this.WriteInitializePrinter(Commands);
         }
 
-        public override void Finish(List<byte> commandsList)
+        public override void FinishDocument(List<byte> commandsList)
         {
             RasterCommands2.NoOperationFirst();
         }
@@ -78,7 +78,7 @@ namespace ZaldaNo
         /// </summary>
         public override void EndDocument()
         {
-            this.Finish(Commands);
+            this.FinishDocument(Commands);
         }
 
         public override void WriteHorizontalTabPosition(List<byte> commandsList, int[] positions)

@@ -66,14 +66,14 @@ namespace ZaldaNo
             WriteInitializePrinter(Commands);
         }
 
-        public override void WriteEndDocument(List<byte> commandsList)
+        public override void FinishDocument(List<byte> commandsList)
         {
             RasterCommands2.NoOperationFirst();
         }
 
         public override void EndDocument()
         {
-            WriteEndDocument(Commands);
+            FinishDocument(Commands);
         }
 
         public override void WriteHorizontalTabPosition(List<byte> commandsList, int[] positions)
