@@ -17,11 +17,7 @@ namespace ZaldaNo
 {
     using VellaVik;
 
-    [Windows.Foundation.Metadata.MarshalingBehavior(Windows.Foundation.Metadata.MarshalingType.Agile)]
-    [Windows.Foundation.Metadata.Threading(Windows.Foundation.Metadata.ThreadingModel.Both)]
-    [Windows.Foundation.Metadata.Version(17498112u)]
-    [Windows.Foundation.Metadata.Activatable(typeof(IQuaveNiaManagerFactory), 17498112u)]
-    public sealed partial class QuaveNiaManager : IQuaveNiaManager
+    public sealed partial class QuaveNiaManager
     {
         private class SemaphoreLock : IDisposable
         {
@@ -164,6 +160,10 @@ namespace ZaldaNo
 
         public event EventHandler<Object> StatusUpdatedEvent;
 
+        /// <summary>
+        /// The type decides whether the printer, a barcode reader, or both are handled on this
+        /// connection.
+        /// </summary>
         public QuaveNiaManager([In] ManagerType type, [In] String portName, [In] String portSettings, [In] int timeout)
         {
             _Type = type;
@@ -191,92 +191,92 @@ namespace ZaldaNo
             return _Semaphore;
         }
 
-        private void QuaveNiaManager2_StatusUpdatedEvent(String args)
+        private void QuaveNiaManager_StatusUpdatedEvent(String args)
         {
             StatusUpdatedEvent?.Invoke(this, args);
         }
 
-        private void QuaveNiaManager2_BarcodeDataReceivedEvent(byte[] args)
+        private void QuaveNiaManager_BarcodeDataReceivedEvent(byte[] args)
         {
             BarcodeDataReceivedEvent?.Invoke(this, args);
         }
 
-        private void QuaveNiaManager2_BarcodeReaderImpossibleEvent()
+        private void QuaveNiaManager_BarcodeReaderImpossibleEvent()
         {
             BarcodeReaderImpossibleEvent?.Invoke(this, null);
         }
 
-        private void QuaveNiaManager2_BarcodeReaderConnectEvent()
+        private void QuaveNiaManager_BarcodeReaderConnectEvent()
         {
             BarcodeReaderConnectEvent?.Invoke(this, null);
         }
 
-        private void QuaveNiaManager2_BarcodeReaderDisconnectEvent()
+        private void QuaveNiaManager_BarcodeReaderDisconnectEvent()
         {
             BarcodeReaderDisconnectEvent?.Invoke(this, null);
         }
 
-        private void QuaveNiaManager2_AccessoryConnectSuccessEvent()
+        private void QuaveNiaManager_AccessoryConnectSuccessEvent()
         {
             AccessoryConnectSuccessEvent?.Invoke(this, null);
         }
 
-        private void QuaveNiaManager2_AccessoryConnectFailureEvent()
+        private void QuaveNiaManager_AccessoryConnectFailureEvent()
         {
             AccessoryConnectFailureEvent?.Invoke(this, null);
         }
 
-        private void QuaveNiaManager2_AccessoryDisconnectEvent()
+        private void QuaveNiaManager_AccessoryDisconnectEvent()
         {
             AccessoryDisconnectEvent?.Invoke(this, null);
         }
 
-        private void QuaveNiaManager2_PrinterImpossibleEvent()
+        private void QuaveNiaManager_PrinterImpossibleEvent()
         {
             PrinterImpossibleEvent?.Invoke(this, null);
         }
 
-        private void QuaveNiaManager2_PrinterOnlineEvent()
+        private void QuaveNiaManager_PrinterOnlineEvent()
         {
             PrinterOnlineEvent?.Invoke(this, null);
         }
 
-        private void QuaveNiaManager2_PrinterOfflineEvent()
+        private void QuaveNiaManager_PrinterOfflineEvent()
         {
             PrinterOfflineEvent?.Invoke(this, null);
         }
 
-        private void QuaveNiaManager2_PrinterPaperReadyEvent()
+        private void QuaveNiaManager_PrinterPaperReadyEvent()
         {
             PrinterPaperReadyEvent?.Invoke(this, null);
         }
 
-        private void QuaveNiaManager2_PrinterPaperNearEmptyEvent()
+        private void QuaveNiaManager_PrinterPaperNearEmptyEvent()
         {
             PrinterPaperNearEmptyEvent?.Invoke(this, null);
         }
 
-        private void QuaveNiaManager2_PrinterPaperEmptyEvent()
+        private void QuaveNiaManager_PrinterPaperEmptyEvent()
         {
             PrinterPaperEmptyEvent?.Invoke(this, null);
         }
 
-        private void QuaveNiaManager2_PrinterCoverOpenEvent()
+        private void QuaveNiaManager_PrinterCoverOpenEvent()
         {
             PrinterCoverOpenEvent?.Invoke(this, null);
         }
 
-        private void QuaveNiaManager2_PrinterCoverCloseEvent()
+        private void QuaveNiaManager_PrinterCoverCloseEvent()
         {
             PrinterCoverCloseEvent?.Invoke(this, null);
         }
 
-        private void QuaveNiaManager2_CashDrawerOpenEvent()
+        private void QuaveNiaManager_CashDrawerOpenEvent()
         {
             CashDrawerOpenEvent?.Invoke(this, null);
         }
 
-        private void QuaveNiaManager2_CashDrawerCloseEvent()
+        private void QuaveNiaManager_CashDrawerCloseEvent()
         {
             CashDrawerCloseEvent?.Invoke(this, null);
         }
@@ -287,6 +287,10 @@ namespace ZaldaNo
             set;
         }
 
+        /// <summary>
+        /// ConnectAsync and DisconnectAsync report the outcome as an asynchronous boolean rather
+        /// than only by throwing.
+        /// </summary>
         public Windows.Foundation.IAsyncOperation<bool> ConnectAsync()
         {
             if (IsOpened)
@@ -345,7 +349,7 @@ namespace ZaldaNo
 
                 if (_PortName.StartsWith("BT:") && ChangeIsBarcodeReader == true)
                 {
-                    QuaveNiaManager2_AccessoryConnectSuccessEvent();
+                    QuaveNiaManager_AccessoryConnectSuccessEvent();
                 }
 
                 _tokenSource = new System.Threading.CancellationTokenSource();
@@ -575,7 +579,7 @@ namespace ZaldaNo
                             {
                                 BarcodeReaderStatus = BarcodeReaderState.Connect;
 
-                                QuaveNiaManager2_BarcodeReaderConnectEvent();
+                                QuaveNiaManager_BarcodeReaderConnectEvent();
                             }
                         }
                         else
@@ -584,7 +588,7 @@ namespace ZaldaNo
                             {
                                 BarcodeReaderStatus = BarcodeReaderState.Disconnect;
 
-                                QuaveNiaManager2_BarcodeReaderDisconnectEvent();
+                                QuaveNiaManager_BarcodeReaderDisconnectEvent();
                             }
                         }
 
@@ -692,7 +696,7 @@ namespace ZaldaNo
 
                                     Array.Copy(receiveData, offset, data, 0, cashBuffer);
 
-                                    QuaveNiaManager2_BarcodeDataReceivedEvent(data);
+                                    QuaveNiaManager_BarcodeDataReceivedEvent(data);
                                 }
                             }
 
@@ -705,7 +709,7 @@ namespace ZaldaNo
                         {
                             BarcodeReaderStatus = BarcodeReaderState.Impossible;
 
-                            QuaveNiaManager2_BarcodeReaderImpossibleEvent();
+                            QuaveNiaManager_BarcodeReaderImpossibleEvent();
                         }
                     }
 
@@ -780,7 +784,7 @@ namespace ZaldaNo
                             if (isOnline == false)
                             {
                                 ChangeIsBarcodeReader = true;
-                                QuaveNiaManager2_AccessoryDisconnectEvent();
+                                QuaveNiaManager_AccessoryDisconnectEvent();
                             }
                         }
                     }
@@ -828,7 +832,7 @@ namespace ZaldaNo
                             if (PrinterOnlineStatus != PrinterOnlineState.Online)
                             {
                                 PrinterOnlineStatus = PrinterOnlineState.Online;
-                                QuaveNiaManager2_PrinterOnlineEvent();
+                                QuaveNiaManager_PrinterOnlineEvent();
                                 notifyStatus = true;
                             }
                         }
@@ -837,7 +841,7 @@ namespace ZaldaNo
                             if (PrinterOnlineStatus != PrinterOnlineState.Offline)
                             {
                                 PrinterOnlineStatus = PrinterOnlineState.Offline;
-                                QuaveNiaManager2_PrinterOfflineEvent();
+                                QuaveNiaManager_PrinterOfflineEvent();
                                 notifyStatus = true;
                             }
                         }
@@ -849,7 +853,7 @@ namespace ZaldaNo
                                 if (PrinterPaperStatus != PrinterPaperState.Empty)
                                 {
                                     PrinterPaperStatus = PrinterPaperState.Empty;
-                                    QuaveNiaManager2_PrinterPaperEmptyEvent();
+                                    QuaveNiaManager_PrinterPaperEmptyEvent();
                                     notifyStatus = true;
                                 }
                             }
@@ -858,7 +862,7 @@ namespace ZaldaNo
                                 if (PrinterPaperStatus != PrinterPaperState.NearEmpty)
                                 {
                                     PrinterPaperStatus = PrinterPaperState.NearEmpty;
-                                    QuaveNiaManager2_PrinterPaperNearEmptyEvent();
+                                    QuaveNiaManager_PrinterPaperNearEmptyEvent();
                                     notifyStatus = true;
                                 }
                             }
@@ -867,7 +871,7 @@ namespace ZaldaNo
                                 if (PrinterPaperStatus != PrinterPaperState.Ready)
                                 {
                                     PrinterPaperStatus = PrinterPaperState.Ready;
-                                    QuaveNiaManager2_PrinterPaperReadyEvent();
+                                    QuaveNiaManager_PrinterPaperReadyEvent();
                                     notifyStatus = true;
                                 }
                             }
@@ -877,7 +881,7 @@ namespace ZaldaNo
                                 if (PrinterCoverStatus != PrinterCoverState.Open)
                                 {
                                     PrinterCoverStatus = PrinterCoverState.Open;
-                                    QuaveNiaManager2_PrinterCoverOpenEvent();
+                                    QuaveNiaManager_PrinterCoverOpenEvent();
                                     notifyStatus = true;
                                 }
                             }
@@ -886,7 +890,7 @@ namespace ZaldaNo
                                 if (PrinterCoverStatus != PrinterCoverState.Close)
                                 {
                                     PrinterCoverStatus = PrinterCoverState.Close;
-                                    QuaveNiaManager2_PrinterCoverCloseEvent();
+                                    QuaveNiaManager_PrinterCoverCloseEvent();
                                     notifyStatus = true;
                                 }
                             }
@@ -896,7 +900,7 @@ namespace ZaldaNo
                                 if (CashDrawerStatus != CashDrawerState.Open)
                                 {
                                     CashDrawerStatus = CashDrawerState.Open;
-                                    QuaveNiaManager2_CashDrawerOpenEvent();
+                                    QuaveNiaManager_CashDrawerOpenEvent();
                                     notifyStatus = true;
                                 }
                             }
@@ -905,7 +909,7 @@ namespace ZaldaNo
                                 if (CashDrawerStatus != CashDrawerState.Close)
                                 {
                                     CashDrawerStatus = CashDrawerState.Close;
-                                    QuaveNiaManager2_CashDrawerCloseEvent();
+                                    QuaveNiaManager_CashDrawerCloseEvent();
                                     notifyStatus = true;
                                 }
                             }
@@ -944,7 +948,7 @@ namespace ZaldaNo
                         PrinterCoverStatus = PrinterCoverState.Impossible;
                         CashDrawerStatus = CashDrawerState.Impossible;
 
-                        QuaveNiaManager2_PrinterImpossibleEvent();
+                        QuaveNiaManager_PrinterImpossibleEvent();
 
                         notifyStatus = true;
                     }
@@ -1000,7 +1004,7 @@ namespace ZaldaNo
                         string s = String.Format("<Initialization status value=\"{0}\"/>", value);
 
                         // Notify
-                        QuaveNiaManager2_StatusUpdatedEvent(s);
+                        QuaveNiaManager_StatusUpdatedEvent(s);
 
                         FireTime = (uint)System.Environment.TickCount;
                     }
@@ -1041,7 +1045,7 @@ namespace ZaldaNo
 
                     if (_PortName.StartsWith("BT:"))
                     {
-                        QuaveNiaManager2_AccessoryConnectFailureEvent();
+                        QuaveNiaManager_AccessoryConnectFailureEvent();
                     }
                 }
                 catch (OperationCanceledException)
@@ -1126,7 +1130,7 @@ namespace ZaldaNo
                 {
                     BarcodeReaderStatus = BarcodeReaderState.Impossible;
 
-                    QuaveNiaManager2_BarcodeReaderImpossibleEvent();
+                    QuaveNiaManager_BarcodeReaderImpossibleEvent();
                 }
             }
         }
@@ -1138,7 +1142,7 @@ namespace ZaldaNo
             if (deviceInformationCollection.Count == 0 && ChangeIsBarcodeReader == false)
             {
                 ChangeIsBarcodeReader = true;
-                QuaveNiaManager2_AccessoryDisconnectEvent();
+                QuaveNiaManager_AccessoryDisconnectEvent();
             }
         }
 

@@ -10,14 +10,6 @@ namespace ZaldaNo
 	[Windows.Foundation.Metadata.Activatable(typeof(IQuaveNiaManagerFactory), 17498112u)]
 	public sealed partial class QuaveNiaManager : ZaldaNo.IQuaveNiaManager, Windows.Foundation.IStringable
 	{
-		/// <summary>
-		/// The type decides whether the printer, a barcode reader, or both are handled on this
-		/// connection.
-		/// </summary>
-		/// <summary>
-		/// ConnectAsync and DisconnectAsync report the outcome as an asynchronous boolean rather
-		/// than only by throwing.
-		/// </summary>
 		string Windows.Foundation.IStringable.ToString() => ToString();
 	}
 }
