@@ -32,7 +32,7 @@ namespace ZaldaNo
                     return new StarPrinterCommandBuilder();
 
                 case EmulationType.StarPRNTL:
-                    return new CommandBuilder2();
+                    return new StarPrntLCommandBuilder();
 
                 case EmulationType.StarGraphic:
                     return new StarDocumentCommandBuilder();
@@ -47,7 +47,7 @@ namespace ZaldaNo
                     return new PrinterCommandBuilder();
 
                 default:
-                    return new StarPrinterCommandBuilder2();
+                    return new StarPrntCommandBuilder();
             }
         }
 

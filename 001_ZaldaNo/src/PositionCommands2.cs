@@ -15,10 +15,10 @@ namespace ZaldaNo
                 position = 1024;
             }
 
-            char Left_Circle = (char)(position % 256);
-            char Right_Circle = (char)(position / 256);
+            char low = (char)(position % 256);
+            char high = (char)(position / 256);
 
-            commandsList.AddRange(new byte[] { 0x1b, 0x1d, 0x41, (byte)Left_Circle, (byte)Right_Circle });
+            commandsList.AddRange(new byte[] { 0x1b, 0x1d, 0x41, (byte)low, (byte)high });
         }
 
         public static void ResetPosition(List<byte> commandsList, int position)
@@ -37,10 +37,10 @@ namespace ZaldaNo
                 position = 1024;
             }
 
-            char Left_Circle = (char)(position % 256);
-            char Right_Circle = (char)(position / 256);
+            char low = (char)(position % 256);
+            char high = (char)(position / 256);
 
-            commandsList.AddRange(new byte[] { 0x1b, 0x24, (byte)Left_Circle, (byte)Right_Circle });
+            commandsList.AddRange(new byte[] { 0x1b, 0x24, (byte)low, (byte)high });
         }
     }
 }

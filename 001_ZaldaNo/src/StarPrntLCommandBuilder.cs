@@ -5,7 +5,7 @@ namespace ZaldaNo
     /// Command builder whose Append methods write into the inherited Commands list and whose Write
     /// methods write into a caller-supplied list, so one encoding can fill either.
     /// </summary>
-    internal class CommandBuilder2
+    internal class StarPrntLCommandBuilder
         : ZaldaNo.CommandBuilderBase
     {
         /// <summary>

@@ -11,7 +11,7 @@ namespace ZaldaNo
     /// Builder that appends printer command bytes to the inherited Commands list. Each Append
     /// method forwards to its Write counterpart with Commands, so bytes land in call order.
     /// </summary>
-    internal class StarPrinterCommandBuilder2 : CommandBuilderBase
+    internal class StarPrntCommandBuilder : CommandBuilderBase
     {
         /// <summary>
         /// True between BeginPageMode and EndPageMode. WriteBitmapFromConverter reads it to pick
