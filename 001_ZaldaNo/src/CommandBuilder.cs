@@ -44,11 +44,11 @@ namespace ZaldaNo
                 // Reading this property drains the builder: the buffered commands are moved into
                 // the wrapped result, so a second read returns only an empty pass-through header.
                 _commandArray.Clear();
-                byte b = (byte)(data.Length % 256U);
-                byte b2 = (byte)(data.Length / 256U);
+                byte low = (byte)(data.Length % 256U);
+                byte high = (byte)(data.Length / 256U);
                 // Pass-through header is ESC GS B @ followed by the payload length as a 16-bit
-                // little-endian value (low byte, then high byte). For example, 300 bytes gives b =
-                // 44, b2 = 1. Payloads of 65536 bytes or more wrap the high byte and the stated
+                // little-endian value (low byte, then high byte). For example, 300 bytes gives low =
+                // 44, high = 1. Payloads of 65536 bytes or more wrap the high byte and the stated
                 // length no longer matches.
                 list.AddRange(new byte[6]
                 {
@@ -56,8 +56,8 @@ namespace ZaldaNo
                     29,
                     66,
                     64,
-                    b,
-                    b2
+                    low,
+                    high
                 });
                 list.AddRange(data.ToArray());
 

@@ -118,7 +118,7 @@ namespace ZaldaNo
                             image_data[3] = (byte)(last_column / 256);
                             // Source and destination are the same range, so this copy changes
                             // nothing; the trimming is done by the shorter pointer alone.
-                            System.Array.Copy((System.Array)image_data, 4, (System.Array)image_data, 4, (last_column * 3));
+                            System.Array.Copy(image_data, 4, image_data, 4, (last_column * 3));
                             image_data_pointer = 4 + (last_column * 3);
                         }
                     }
@@ -149,7 +149,7 @@ namespace ZaldaNo
                     }
 
                     byte[] image_command = new byte[image_data_pointer];
-                    System.Array.Copy((System.Array)image_data, 0, (System.Array)image_command, 0, image_data_pointer);
+                    System.Array.Copy(image_data, 0, image_command, 0, image_data_pointer);
                     commandList.Add(image_command);
                     commandLength += image_command.Length;
 
@@ -189,7 +189,7 @@ namespace ZaldaNo
 
             foreach (byte[] target in commandList)
             {
-                System.Array.Copy((System.Array)target, 0, (System.Array)data_bytes, pointer, target.Length);
+                System.Array.Copy(target, 0, data_bytes, pointer, target.Length);
                 pointer += target.Length;
             }
 
@@ -306,7 +306,7 @@ namespace ZaldaNo
                             // and last_line 5, row 1 moves from offset 17 to offset 9.
                             for (i = 1; i <= number_of_lines; ++i)
                             {
-                                System.Array.Copy((System.Array)one_bit_image_data, source, (System.Array)compressed, destination, length);
+                                System.Array.Copy(one_bit_image_data, source, compressed, destination, length);
                                 source = 4 + (width1 * i);
                                 destination = 4 + (last_line * i);
                                 length = last_line;
@@ -316,7 +316,7 @@ namespace ZaldaNo
                             // starts out zeroed and this command always carries 24 rows.
                             for (; i < 24; i++)
                             {
-                                System.Array.Copy((System.Array)padding, 0, (System.Array)compressed, destination, length);
+                                System.Array.Copy(padding, 0, compressed, destination, length);
                                 destination = 4 + (last_line * i);
                                 length = last_line;
                             }
@@ -410,7 +410,7 @@ namespace ZaldaNo
 
             foreach (byte[] target in commandList)
             {
-                System.Array.Copy((System.Array)target, 0, (System.Array)data_bytes, pointer, target.Length);
+                System.Array.Copy(target, 0, data_bytes, pointer, target.Length);
                 pointer += target.Length;
             }
             commandsList.AddRange(data_bytes);
@@ -532,7 +532,7 @@ namespace ZaldaNo
 
                             for (int i = 1; i <= number_of_lines; ++i)
                             {
-                                System.Array.Copy((System.Array)one_bit_image_data, source, (System.Array)compressed, destination, length);
+                                System.Array.Copy(one_bit_image_data, source, compressed, destination, length);
                                 source = 9 + (width1 * i);
                                 destination = 9 + (last_line * i);
                                 length = last_line;
@@ -620,7 +620,7 @@ namespace ZaldaNo
 
             foreach (byte[] target in commandList)
             {
-                System.Array.Copy((System.Array)target, 0, (System.Array)data_bytes, pointer, target.Length);
+                System.Array.Copy(target, 0, data_bytes, pointer, target.Length);
                 pointer += target.Length;
             }
             commandsList.AddRange(data_bytes);
@@ -739,7 +739,7 @@ namespace ZaldaNo
 
                             for (int i = 1; i <= number_of_lines; ++i)
                             {
-                                System.Array.Copy((System.Array)one_bit_image_data, source, (System.Array)compressed, destination, length);
+                                System.Array.Copy(one_bit_image_data, source, compressed, destination, length);
                                 source = 9 + (width1 * i);
                                 destination = 9 + (last_line * i);
                                 length = last_line;
@@ -762,13 +762,13 @@ namespace ZaldaNo
                     {
                         data_point = compressed.Length - 9;
                         buf = new byte[(compressed.Length)];
-                        System.Array.Copy((System.Array)compressed, 0, (System.Array)buf, 0, (compressed.Length));
+                        System.Array.Copy(compressed, 0, buf, 0, (compressed.Length));
                     }
                     else
                     {
                         data_point = one_bit_image_data_pointer - 9;
                         buf = new byte[one_bit_image_data_pointer];
-                        System.Array.Copy((System.Array)one_bit_image_data, 0, (System.Array)buf, 0, one_bit_image_data_pointer);
+                        System.Array.Copy(one_bit_image_data, 0, buf, 0, one_bit_image_data_pointer);
                     }
 
                     List<byte[]> argument = new List<byte[]>();
@@ -845,7 +845,7 @@ namespace ZaldaNo
                             byte l = (byte)(copy_count - 1);
                             argument.Add(new byte[] { (byte)(l) });
                             byte[] sub_arg = new byte[copy_count];
-                            System.Array.Copy((System.Array)buf, ready, (System.Array)sub_arg, 0, copy_count);
+                            System.Array.Copy(buf, ready, sub_arg, 0, copy_count);
                             argument.Add(sub_arg);
                             argument_index = argument_index + 1 + copy_count;
                         }
@@ -894,12 +894,12 @@ namespace ZaldaNo
                             commandLength += 4;
 
                             // Copy field size
-                            byte[] tmp0 = new byte[4];
+                            byte[] fieldSize = new byte[4];
                             // Bytes 4 to 7 of the header hold the width and row count, reused
                             // unchanged in the encoded command.
-                            System.Array.Copy((System.Array)compressed, 4, (System.Array)tmp0, 0, 4);
-                            commandList.Add(tmp0);
-                            commandLength += tmp0.Length;
+                            System.Array.Copy(compressed, 4, fieldSize, 0, 4);
+                            commandList.Add(fieldSize);
+                            commandLength += fieldSize.Length;
 
                             // The encoded data length is sent as two bytes, low byte first,
                             // followed by three zero bytes.
@@ -925,10 +925,10 @@ namespace ZaldaNo
                             commandLength += 4;
 
                             // Copy field size
-                            byte[] tmp0 = new byte[4];
-                            System.Array.Copy((System.Array)one_bit_image_data, 4, (System.Array)tmp0, 0, 4);
-                            commandList.Add(tmp0);
-                            commandLength += tmp0.Length;
+                            byte[] fieldSize = new byte[4];
+                            System.Array.Copy(one_bit_image_data, 4, fieldSize, 0, 4);
+                            commandList.Add(fieldSize);
+                            commandLength += fieldSize.Length;
 
                             commandList.Add(new byte[] { (byte)(argument_index % 256), (byte)(argument_index / 256), 0x00, 0x00, 0x00 });
                             commandLength += 5;
@@ -968,7 +968,7 @@ namespace ZaldaNo
 
             foreach (byte[] target in commandList)
             {
-                System.Array.Copy((System.Array)target, 0, (System.Array)data_bytes, pointer, target.Length);
+                System.Array.Copy(target, 0, data_bytes, pointer, target.Length);
                 pointer += target.Length;
             }
             commandsList.AddRange(data_bytes);
@@ -1051,7 +1051,7 @@ namespace ZaldaNo
                     {
                         data[1] = (byte)((last_size + 1 + position) % 256);
                         data[2] = (byte)((last_size + 1 + position) / 256);
-                        System.Array.Copy((System.Array)data, 0, (System.Array)compress_value, 0, compress_value.Length);
+                        System.Array.Copy(data, 0, compress_value, 0, compress_value.Length);
                     }
 
                     while (blank_lines != 0)
@@ -1128,7 +1128,7 @@ namespace ZaldaNo
 
             foreach (byte[] command_target in command_list)
             {
-                System.Array.Copy((System.Array)command_target, 0, (System.Array)command_size_holder, command_size, command_target.Length);
+                System.Array.Copy(command_target, 0, command_size_holder, command_size, command_target.Length);
                 command_size += command_target.Length;
             }
 
@@ -1245,7 +1245,7 @@ namespace ZaldaNo
 
                             for (int i = 1; i <= number_of_lines; ++i)
                             {
-                                System.Array.Copy((System.Array)one_bit_image_data, source, (System.Array)compressed, destination, length);
+                                System.Array.Copy(one_bit_image_data, source, compressed, destination, length);
                                 source = 8 + (width1 * i);
                                 destination = 8 + (last_line * i);
                                 length = last_line;
@@ -1333,7 +1333,7 @@ namespace ZaldaNo
 
             foreach (byte[] target in commandList)
             {
-                System.Array.Copy((System.Array)target, 0, (System.Array)data_bytes, pointer, target.Length);
+                System.Array.Copy(target, 0, data_bytes, pointer, target.Length);
                 pointer += target.Length;
             }
             commandsList.AddRange(data_bytes);
@@ -1451,7 +1451,7 @@ namespace ZaldaNo
 
                     // Created the command for the transfer of image data
                     byte[] data_type = new byte[data_pointer];
-                    System.Array.Copy((System.Array)data, 0, (System.Array)data_type, 0, data_pointer);
+                    System.Array.Copy(data, 0, data_type, 0, data_pointer);
                     command_list.Add(data_type);
                     command_length += data_type.Length;
 
@@ -1488,7 +1488,7 @@ namespace ZaldaNo
 
             foreach (byte[] command_target in command_list)
             {
-                System.Array.Copy((System.Array)command_target, 0, (System.Array)command_size_holder, command_size, command_target.Length);
+                System.Array.Copy(command_target, 0, command_size_holder, command_size, command_target.Length);
                 command_size += command_target.Length;
             }
 
@@ -1521,17 +1521,17 @@ namespace ZaldaNo
             // at 1024 columns.
             byte[] bitmap = Enumerable.ToArray(Enumerable.Repeat((byte)0xFF, height * (width * 4)));
 
-            int dest_index = 0;
             int source_index = 0;
+            int dest_index = 0;
 
             for (int i = 0; i < height; ++i)
             {
                 // Each source row is Width*4 bytes but each destination row is the padded width*4,
                 // so the two offsets advance at different rates; for Width 10 the source steps by
                 // 40 and the destination by 64.
-                System.Array.Copy((System.Array)converter.PixelData, dest_index, (System.Array)bitmap, source_index, System.Math.Min((int)converter.Width, width) * 4);
-                dest_index += (int)converter.Width * 4;
-                source_index += width * 4;
+                System.Array.Copy(converter.PixelData, source_index, bitmap, dest_index, System.Math.Min((int)converter.Width, width) * 4);
+                source_index += (int)converter.Width * 4;
+                dest_index += width * 4;
             }
 
             // The padded width is already a multiple of 8 and 1024 is too, so this rounding leaves
@@ -1708,12 +1708,12 @@ namespace ZaldaNo
                 reSize += item.Length;
 
             byte[] command = new byte[reSize];
-            int command2 = 0;
+            int offset = 0;
 
             foreach (byte[] item in command_resource_cache)
             {
-                System.Array.Copy((System.Array)item, 0, (System.Array)command, command2, item.Length);
-                command2 = command2 + item.Length;
+                System.Array.Copy(item, 0, command, offset, item.Length);
+                offset = offset + item.Length;
             }
             commandsList.AddRange(command);
         }
@@ -1867,7 +1867,7 @@ namespace ZaldaNo
 
             foreach (byte[] command_target in command_list)
             {
-                System.Array.Copy((System.Array)command_target, 0, (System.Array)command_size_holder, command_size, command_target.Length);
+                System.Array.Copy(command_target, 0, command_size_holder, command_size, command_target.Length);
                 command_size += command_target.Length;
             }
 

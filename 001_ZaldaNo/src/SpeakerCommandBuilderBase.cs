@@ -159,12 +159,9 @@ namespace ZaldaNo
         {
             foreach (byte b in command)
             {
-                byte temp = b;
-                bool containsKey = BellCodes.ContainsKey(temp);
-                if (containsKey)
+                if (BellCodes.ContainsKey(b))
                 {
-                    byte[] temp2 = BellCodes[temp];
-                    this.AddCommands(temp2);
+                    this.AddCommands(BellCodes[b]);
                 }
             }
         }
@@ -186,12 +183,9 @@ namespace ZaldaNo
         {
             foreach (byte b in parameter)
             {
-                byte temp = b;
-                bool containsKey = BellTones.ContainsKey(temp);
-                if (containsKey)
+                if (BellTones.ContainsKey(b))
                 {
-                    byte temp2 = BellTones[temp];
-                    this.AppendToneByte(temp2);
+                    this.AppendToneByte(BellTones[b]);
                 }
             }
         }
