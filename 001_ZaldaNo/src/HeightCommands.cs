@@ -11,19 +11,11 @@ namespace ZaldaNo
         public static void SetHeight(List<byte> commandsList, int height)
         {
 
-            foreach (int f1 in new int[] { height })
-            {
-                int a1 = Math.Max(f1, 1);
-                height = a1;
-                foreach (int f2 in new int[] { height })
-                {
-                    int a2 = Math.Min(f2, 6);
-                    height = a2;
+            height = Math.Max(height, 1);
+            height = Math.Min(height, 6);
 
-                    height--;
-                    commandsList.AddRange(new List<byte> { 27, 104, (byte)height});
-                }
-            }
+            height--;
+            commandsList.AddRange(new List<byte> { 27, 104, (byte)height});
         }
 
         public static void Reserved(List<byte> commandsList, int height)
@@ -57,19 +49,11 @@ namespace ZaldaNo
         public static void SetHeightAlternate(List<byte> commandsList, int height)
         {
 
-            foreach (int f1 in new int[] { height })
-            {
-                int a1 = Math.Max(f1, 1);
-                height = a1;
-                foreach (int f2 in new int[] { height })
-                {
-                    int a2 = Math.Min(f2, 2);
-                    height = a2;
-                    height--;
-                    commandsList.AddRange(new List<byte> { 27, 104, (byte)height });
-                }
+            height = Math.Max(height, 1);
+            height = Math.Min(height, 2);
+            height--;
+            commandsList.AddRange(new List<byte> { 27, 104, (byte)height });
 
-            }
 
         }
     }
@@ -82,34 +66,18 @@ namespace ZaldaNo
         /// </summary>
         public static void SetWidthAndHeight(List<byte> commandsList, int width, int height)
         {
-            foreach (int f1 in new int[] { width })
-            {
-                int a1 = Math.Max(f1, 1);
-                width = a1;
-                foreach (int f2 in new int[] { width })
-                {
-                    int a2 = Math.Min(f2, 6);
-                    width = a2;
+            width = Math.Max(width, 1);
+            width = Math.Min(width, 6);
 
-                    foreach (int f3 in new int[] { height })
-                    {
-                        int a3 = Math.Max(f3, 1);
-                        height = a3;
-                        foreach (int f4 in new int[] { height })
-                        {
-                            int a4 = Math.Min(f4, 6);
-                            height = a4;
+            height = Math.Max(height, 1);
+            height = Math.Min(height, 6);
 
-                            width--;
-                            commandsList.AddRange(new List<byte> { 27, 87, (byte)width});
+            width--;
+            commandsList.AddRange(new List<byte> { 27, 87, (byte)width});
 
-                            height--;
-                            commandsList.AddRange(new List<byte> { 27, 104, (byte)height});
-                        }
+            height--;
+            commandsList.AddRange(new List<byte> { 27, 104, (byte)height});
 
-                    }
-                }
-            }
         }
 
         public static void Reserved(List<byte> commandsList, int width, int height)
@@ -122,33 +90,17 @@ namespace ZaldaNo
         /// </summary>
         public static void SetBarcodeSize(List<byte> commandsList, int width, int height)
         {
-            foreach (int f1 in new int[] { width })
-            {
-                int a1 = Math.Max(f1, 1);
-                width = a1;
-                foreach (int f2 in new int[] { width })
-                {
-                    int a2 = Math.Min(f2, 8);
-                    width = a2;
+            width = Math.Max(width, 1);
+            width = Math.Min(width, 8);
 
-                    foreach (int f3 in new int[] { height })
-                    {
-                        int a3 = Math.Max(f3, 1);
-                        height = a3;
-                        foreach (int f4 in new int[] { height })
-                        {
-                            int a4 = Math.Min(f4, 8);
-                            height = a4;
+            height = Math.Max(height, 1);
+            height = Math.Min(height, 8);
 
-                            width--;
-                            height--;
+            width--;
+            height--;
 
-                            byte n = (byte)((width << 4) | height);
-                            commandsList.AddRange(new List<byte> { 29, 33, n});
-                        }
-                    }
-                }
-            }
+            byte n = (byte)((width << 4) | height);
+            commandsList.AddRange(new List<byte> { 29, 33, n});
         }
 
         /// <summary>
@@ -156,33 +108,17 @@ namespace ZaldaNo
         /// </summary>
         public static void SetSimpleSize(List<byte> commandsList, int width, int height)
         {
-            foreach (int f1 in new int[] { width })
-            {
-                int a1 = Math.Max(f1, 1);
-                width = a1;
-                foreach (int f2 in new int[] { width })
-                {
-                    int a2 = Math.Min(f2, 2);
-                    width = a2;
+            width = Math.Max(width, 1);
+            width = Math.Min(width, 2);
 
-                    foreach (int f3 in new int[] { height })
-                    {
-                        int a3 = Math.Max(f3, 1);
-                        height = a3;
-                        foreach (int f4 in new int[] { height })
-                        {
-                            int a4 = Math.Min(f4, 2);
-                            height = a4;
+            height = Math.Max(height, 1);
+            height = Math.Min(height, 2);
 
-                            width--;
-                            height--;
+            width--;
+            height--;
 
-                            commandsList.AddRange(new List<byte> { 27, 87, (byte)width });
-                            commandsList.AddRange(new List<byte> { 27, 104, (byte)height });
-                        }
-                    }
-                }
-            }
+            commandsList.AddRange(new List<byte> { 27, 87, (byte)width });
+            commandsList.AddRange(new List<byte> { 27, 104, (byte)height });
             // Height has been decremented by now, so 0 means the caller asked for single height;
             // that sends 1, and double height sends 0.
             if (height == 0)

@@ -11,19 +11,11 @@ namespace ZaldaNo
         public static void SetWidth(List<byte> commandsList, int width)
         {
 
-            foreach (int f1 in new int[] { width })
-            {
-                int a1 = Math.Max(f1, 1);
-                width = a1;
-                foreach (int f2 in new int[] { width })
-                {
-                    int a2 = Math.Min(f2, 6);
-                    width = a2;
+            width = Math.Max(width, 1);
+            width = Math.Min(width, 6);
 
-                    width--;
-                    commandsList.AddRange(new List<byte> { 27, 87, (byte)width});
-                }
-            }
+            width--;
+            commandsList.AddRange(new List<byte> { 27, 87, (byte)width});
         }
 
         public static void Reserved(List<byte> commandsList, int width)
@@ -36,21 +28,13 @@ namespace ZaldaNo
         public static void SetCharacterWidth(List<byte> commandsList, int width)
         {
 
-            foreach (int f1 in new int[] { width })
-            {
-                int a1 = Math.Max(f1, 1);
-                width = a1;
-                foreach (int f2 in new int[] { width })
-                {
-                    int a2 = Math.Min(f2, 8);
-                    width = a2;
+            width = Math.Max(width, 1);
+            width = Math.Min(width, 8);
 
-                    width--;
-                    int _height = 1 - 1;
-                    byte n = (byte)((width << 4) | _height);
-                    commandsList.AddRange(new List<byte> { 29, 33, n});
-                }
-            }
+            width--;
+            int _height = 1 - 1;
+            byte n = (byte)((width << 4) | _height);
+            commandsList.AddRange(new List<byte> { 29, 33, n});
         }
 
         /// <summary>
@@ -59,19 +43,11 @@ namespace ZaldaNo
         public static void SetWidthAlternate(List<byte> commandsList, int width)
         {
 
-            foreach (int f1 in new int[] { width })
-            {
-                int a1 = Math.Max(f1, 1);
-                width = a1;
-                foreach (int f2 in new int[] { width })
-                {
-                    int a2 = Math.Min(f2, 2);
-                    width = a2;
+            width = Math.Max(width, 1);
+            width = Math.Min(width, 2);
 
-                    width--;
-                    commandsList.AddRange(new List<byte> { 27, 87, (byte)width});
-                }
-            }
+            width--;
+            commandsList.AddRange(new List<byte> { 27, 87, (byte)width});
         }
     }
 }
