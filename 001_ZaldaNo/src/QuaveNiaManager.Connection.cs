@@ -768,18 +768,18 @@ namespace ZaldaNo
         // Use Bluetooth Serial Port Protocol (SPP) accessory
         void connectWatcher(PnpObjectWatcher watcher, PnpObject o)
         {
-            object value1;
-            object value2;
+            object containerId;
+            object isPresent;
 
-            if (o.Properties.TryGetValue("System.Devices.ContainerId", out value1) == true)
+            if (o.Properties.TryGetValue("System.Devices.ContainerId", out containerId) == true)
             {
-                if (value1 != null)
+                if (containerId != null)
                 {
-                    if (value1.ToString() == _PortName.Remove(0, 3))
+                    if (containerId.ToString() == _PortName.Remove(0, 3))
                     {
-                        if (o.Properties.TryGetValue("System.Devices.IsPresent", out value2) == true)
+                        if (o.Properties.TryGetValue("System.Devices.IsPresent", out isPresent) == true)
                         {
-                            bool isOnline = (bool)value2;
+                            bool isOnline = (bool)isPresent;
 
                             if (isOnline == false)
                             {
