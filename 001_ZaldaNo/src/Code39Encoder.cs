@@ -4,7 +4,7 @@ using Windows.Storage.Streams;
 
 namespace ZaldaNo
 {
-    internal class BarcodeEncoder : BarcodeBase
+    internal class Code39Encoder : BarcodeBase
     {
         private byte[] _BarcodeCommands;
         private byte[] _BarcodeData;
@@ -12,7 +12,7 @@ namespace ZaldaNo
         private int _Position;
 
         
-        public BarcodeEncoder(int position)
+        public Code39Encoder(int position)
         {
             _Position = position;
             _BarcodeDataPosition = position;
