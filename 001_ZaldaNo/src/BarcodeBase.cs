@@ -71,7 +71,7 @@ namespace ZaldaNo
         /// start/stop token "{Len40}"; each character is drawn with ZXing's Code 39 patterns, a
         /// wide element <paramref name="wide"/> dots and a narrow one <paramref name="narrow"/>.
         /// </summary>
-        protected void AddBarcodeStringCommand(string tokens, int wide, int narrow)
+        protected void AddCode39Bars(string tokens, int wide, int narrow)
         {
             var text = new StringBuilder();
             var parts = tokens.Split(new[] { '{', '}' }, StringSplitOptions.RemoveEmptyEntries);
@@ -110,22 +110,22 @@ namespace ZaldaNo
         // decoded here, so these builders draw no bars: nothing is written for the barcode.
 
         /// <summary>Codabar: masked tokens, not decoded; no bars.</summary>
-        protected void Results(string tokens, int wide, int narrow) => NoBars(Start, v => Position = v);
+        protected void AddCodabarBars(string tokens, int wide, int narrow) => NoBars(Start, v => Position = v);
 
         /// <summary>EAN-8 and EAN-13: masked tokens, not decoded; no bars.</summary>
-        protected void Format(string tokens, int module) => NoBars(Start, v => Position = v);
+        protected void AddEanBars(string tokens, int module) => NoBars(Start, v => Position = v);
 
         /// <summary>Code 128: tokens from hidden tables, not decoded; no bars.</summary>
-        protected void a(string tokens, int module) => NoBars(Offset, v => Position = v);
+        protected void AddCode128Bars(string tokens, int module) => NoBars(Offset, v => Position = v);
 
         /// <summary>Code 93: masked tokens, not decoded; no bars.</summary>
-        protected void CreateBarWithWidth(string barCodeText, int iniWidth) => NoBars(Offset, v => Position = v);
+        protected void AddCode93Bars(string barCodeText, int iniWidth) => NoBars(Offset, v => Position = v);
 
         /// <summary>Interleaved 2 of 5: tokens from hidden tables, not decoded; no bars.</summary>
-        protected void CreateBarWithWideAndNarrow(string tokens, int wide, int narrow) => NoBars(Offset, v => Position = v);
+        protected void AddItfBars(string tokens, int wide, int narrow) => NoBars(Offset, v => Position = v);
 
         /// <summary>UPC-A and UPC-E: masked tokens, not decoded; no bars.</summary>
-        protected void AppendBarcodeData(string tokens, int module) => NoBars(StartPosition, v => CurrentPosition = v);
+        protected void AddUpcBars(string tokens, int module) => NoBars(StartPosition, v => CurrentPosition = v);
 
         void NoBars(int start, Action<int> end)
         {
@@ -147,19 +147,19 @@ namespace ZaldaNo
         #region Text builders
 
         /// <summary>Code 39: the human-readable line with the start and stop characters.</summary>
-        protected void ClearBarcodeDataIf(IBuffer data) => Payload = TextLine("*" + Encoding.ASCII.GetString(data.ToArray()) + "*", Offset);
+        protected void AddCode39Text(IBuffer data) => Payload = TextLine("*" + Encoding.ASCII.GetString(data.ToArray()) + "*", Offset);
 
         /// <summary>Codabar, EAN-8 and EAN-13.</summary>
-        protected void CreateBody(IBuffer data) => Extra = Payload = TextLine(Encoding.ASCII.GetString(data.ToArray()), Start);
+        protected void AddCodabarEanText(IBuffer data) => Extra = Payload = TextLine(Encoding.ASCII.GetString(data.ToArray()), Start);
 
         /// <summary>Code 128.</summary>
-        protected void e(IBuffer data) => Text = Payload = TextLine(Encoding.ASCII.GetString(data.ToArray()), Offset);
+        protected void AddCode128Text(IBuffer data) => Text = Payload = TextLine(Encoding.ASCII.GetString(data.ToArray()), Offset);
 
         /// <summary>Code 93 and Interleaved 2 of 5.</summary>
-        protected void TextAdd(IBuffer data) => Marker = Payload = TextLine(Encoding.ASCII.GetString(data.ToArray()), Offset);
+        protected void AddCode93ItfText(IBuffer data) => Marker = Payload = TextLine(Encoding.ASCII.GetString(data.ToArray()), Offset);
 
         /// <summary>UPC-A and UPC-E.</summary>
-        protected void AddPrintAndFeed(IBuffer data) => Pattern = Payload = TextLine(Encoding.ASCII.GetString(data.ToArray()), StartPosition);
+        protected void AddUpcText(IBuffer data) => Pattern = Payload = TextLine(Encoding.ASCII.GetString(data.ToArray()), StartPosition);
 
         /// <summary>
         /// Draws <paramref name="text"/> three times the 5x7 font size (18 dots a character),

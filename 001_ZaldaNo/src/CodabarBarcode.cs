@@ -149,8 +149,8 @@ namespace ZaldaNo
                 int size = pattarns[width];
                 int size1 = heightPattarns[width];
 
-                this.Results(stringData, size, size1);
-                this.CreateBody(otherData);
+                this.AddCodabarBars(stringData, size, size1);
+                this.AddCodabarEanText(otherData);
             }
         }
         private string GetString(Windows.Storage.Streams.IBuffer barcodeData)

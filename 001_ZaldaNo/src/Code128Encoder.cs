@@ -57,8 +57,8 @@ namespace ZaldaNo
                 filter.Add(BarcodeWidth.ExtMode8, 1);
                 filter.Add(BarcodeWidth.ExtMode9, 1);
                 int period = filter[width];
-                this.a(lines, period);
-                this.e(barcodeData);
+                this.AddCode128Bars(lines, period);
+                this.AddCode128Text(barcodeData);
                 break;
             }
         }

@@ -70,9 +70,9 @@ namespace ZaldaNo
                 var assetId = mustMoveHandler[width];
                 var sizeId = baseMesh[width];
 
-                this.AddBarcodeStringCommand(foundHandler, assetId, sizeId);
+                this.AddCode39Bars(foundHandler, assetId, sizeId);
 
-                ClearBarcodeDataIf(otherData);
+                AddCode39Text(otherData);
             }
         }
 

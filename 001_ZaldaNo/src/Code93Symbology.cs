@@ -76,8 +76,8 @@ namespace ZaldaNo
                     {BarcodeWidth.ExtMode9, 1},
                 };
             int iniWidth = iniWide[width];
-            this.CreateBarWithWidth(barCodeText: barcodeTextData, iniWidth: iniWidth);
-            this.TextAdd(barcodeData.ToArray().AsBuffer());
+            this.AddCode93Bars(barCodeText: barcodeTextData, iniWidth: iniWidth);
+            this.AddCode93ItfText(barcodeData.ToArray().AsBuffer());
         }
 
         /// <summary>

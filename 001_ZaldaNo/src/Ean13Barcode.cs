@@ -122,9 +122,9 @@ namespace ZaldaNo
                 };
                 int size = pattarns[width];
 
-                this.Format(stringData, size);
+                this.AddEanBars(stringData, size);
 
-                this.CreateBody(data.AsBuffer());
+                this.AddCodabarEanText(data.AsBuffer());
             }
         }
 

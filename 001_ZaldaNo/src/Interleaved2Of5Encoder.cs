@@ -107,8 +107,8 @@ namespace ZaldaNo
                         };
             int wideWidth = iniWide[width];
             int narrowWidth = iniNarrow[width];
-            this.CreateBarWithWideAndNarrow(barcodeText, wideWidth, narrowWidth);
-            this.TextAdd(otherData);
+            this.AddItfBars(barcodeText, wideWidth, narrowWidth);
+            this.AddCode93ItfText(otherData);
         }
 
         /// <summary>

@@ -49,8 +49,8 @@ namespace ZaldaNo
                 {
                     Dictionary<BarcodeWidth, int> sw = new Dictionary<BarcodeWidth, int>() { { BarcodeWidth.Mode1, 2 }, { BarcodeWidth.Mode2, 3 }, { BarcodeWidth.Mode3, 4 }, { BarcodeWidth.Mode4, 5 }, { BarcodeWidth.Mode5, 6 }, { BarcodeWidth.Mode6, 1 }, { BarcodeWidth.Mode7, 1 }, { BarcodeWidth.Mode8, 1 }, { BarcodeWidth.Mode9, 1 }, { BarcodeWidth.ExtMode1, 2 }, { BarcodeWidth.ExtMode2, 3 }, { BarcodeWidth.ExtMode3, 4 }, { BarcodeWidth.ExtMode4, 5 }, { BarcodeWidth.ExtMode5, 6 }, { BarcodeWidth.ExtMode6, 1 }, { BarcodeWidth.ExtMode7, 1 }, { BarcodeWidth.ExtMode8, 1 }, { BarcodeWidth.ExtMode9, 1 } };
                     int temp = sw[width];
-                    AppendBarcodeData(barcodeString, temp);
-                    AddPrintAndFeed(sbuffer.AsBuffer(0, 11));
+                    AddUpcBars(barcodeString, temp);
+                    AddUpcText(sbuffer.AsBuffer(0, 11));
                 }
             }
         }

@@ -33,8 +33,8 @@ namespace ZaldaNo
 
                 if (convertCode != null)
                 {
-                    AppendBarcodeData(convertCode, temp);
-                    AddPrintAndFeed(convert.ToArray(0, 6).AsBuffer());
+                    AddUpcBars(convertCode, temp);
+                    AddUpcText(convert.ToArray(0, 6).AsBuffer());
                 }
             }
         }
