@@ -21,12 +21,12 @@ namespace ZaldaNo
         }
         public override void Encode(Windows.Storage.Streams.IBuffer otherData, BarcodeWidth width)
         {
-            List<int> ajust = new List<int>() {
+            List<int> validLengths = new List<int>() {
                 12,
                 13,
             };
 
-            if (!ajust.Contains((int)otherData.Length))
+            if (!validLengths.Contains((int)otherData.Length))
             {
                 return;
             }
@@ -39,15 +39,14 @@ namespace ZaldaNo
             {
                 if ((i % 2) == 0)
                 {
-                    temp += (_otherData[i] - (byte)48);
+                    temp += (_otherData[i] - 48);
                 }
                 else
                 {
-                    temp += (_otherData[i] - (byte)48) * 3;
+                    temp += (_otherData[i] - 48) * 3;
                 }
             }
-            int xxx = temp = temp % 10;
-            temp = 10 - xxx;
+            temp = 10 - temp % 10;
             if (temp == 10)
             {
                 temp = 0;
@@ -64,7 +63,7 @@ namespace ZaldaNo
 
             if (null != stringData)
             {
-                Dictionary<BarcodeWidth, int> pattarns = new Dictionary<BarcodeWidth, int>(){
+                Dictionary<BarcodeWidth, int> moduleWidths = new Dictionary<BarcodeWidth, int>(){
                     {
                         BarcodeWidth.Mode1, 2
                     },
@@ -120,9 +119,9 @@ namespace ZaldaNo
                         BarcodeWidth.ExtMode9, 1
                     }
                 };
-                int size = pattarns[width];
+                int module = moduleWidths[width];
 
-                this.AddEanBars(stringData, size);
+                this.AddEanBars(stringData, module);
 
                 this.AddCodabarEanText(data.AsBuffer());
             }
