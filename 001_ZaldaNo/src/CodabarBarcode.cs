@@ -33,7 +33,7 @@ namespace ZaldaNo
 
             if (null != stringData)
             {
-                Dictionary<BarcodeWidth, int> pattarns = new Dictionary<BarcodeWidth, int>(){
+                Dictionary<BarcodeWidth, int> wideWidths = new Dictionary<BarcodeWidth, int>(){
                     {
                         BarcodeWidth.Mode1, 6
                     },
@@ -90,7 +90,7 @@ namespace ZaldaNo
                     }
                 };
 
-                Dictionary<BarcodeWidth, int> heightPattarns = new Dictionary<BarcodeWidth, int>(){
+                Dictionary<BarcodeWidth, int> narrowWidths = new Dictionary<BarcodeWidth, int>(){
                     {
                         BarcodeWidth.Mode1, 2
                     },
@@ -146,10 +146,10 @@ namespace ZaldaNo
                         BarcodeWidth.ExtMode9, 4
                     }
                 };
-                int size = pattarns[width];
-                int size1 = heightPattarns[width];
+                int wide = wideWidths[width];
+                int narrow = narrowWidths[width];
 
-                this.AddCodabarBars(stringData, size, size1);
+                this.AddCodabarBars(stringData, wide, narrow);
                 this.AddCodabarEanText(otherData);
             }
         }
