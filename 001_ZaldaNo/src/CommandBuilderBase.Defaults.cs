@@ -6,12 +6,10 @@ namespace ZaldaNo
 	internal abstract partial class CommandBuilderBase
 	{
 		/// <summary>Reading the buffer drains the builder, as GetCommands does.</summary>
-		public virtual IBuffer CommandBuffer => GetCommands();
+		public abstract IBuffer CommandBuffer { get; }
 
 		/// <summary>Writes what follows the document's content; most emulations write nothing.</summary>
-		public virtual void FinishDocument(List<byte> commandsList)
-		{
-		}
+		public abstract void FinishDocument(List<byte> commandsList);
 
 		void ICommandBuilder.BeginPageMode(PageModePrintRegion printRegion, ImageRotation rotation)
 		{
